@@ -1,0 +1,414 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using System.Collections.Generic;
+using Gravity.ColorRoad;
+
+/// <summary>
+/// A computer-controlled hole that picks far or close targets, avoids larger holes, stays inside
+/// the arena and respawns after dying.
+/// </summary>
+public class BaseRobot : PlayerController, IPositionMonitorTarget
+{
+
+    /// <summary>
+    /// Half-width of the square arena robots may move in, on both x and z.
+    /// </summary>
+    public static readonly float Edge = 142f;
+
+    public float holeCloseDistance = 5f;
+    public float maxWaitTime = 1f;
+    private const float RespawnTime = 6;
+
+    public UnityEngine.GameObject[] iconBg;
+    public UnityEngine.GameObject[] iconStar;
+
+    public UnityEngine.UI.Text enemyNameText;
+    public PrefabInstantiateHelper headInstantiatePivort;
+
+    private System.Collections.Generic.List<Canvas> enemyCanvasList;
+
+    public Canvas canvas;
+    private float waitTimer;
+
+    protected float changeTargetTimer;
+
+    protected Transform target;
+    private bool inScreenFlag;
+    protected Transform farTarget;
+
+    protected IEatableTarget closeEatableTarget;
+    protected bool reachTarget;
+    private void InitFollowItem()
+    {
+        enemyNameText.text = this.playerName;
+        if (headInstantiatePivort != null)
+        {
+            headInstantiatePivort.LoadPrefab(this.headLabelPrefabName);
+        }
+
+        
+        enemyCanvasList = new System.Collections.Generic.List<UnityEngine.Canvas>();
+
+        // Canvases start hidden and are shown only through ChangeVisibleState.
+        base.GetComponentsInChildren<UnityEngine.Canvas>(this.enemyCanvasList);
+
+        foreach (var v in enemyCanvasList)
+        {
+            v.gameObject.SetActive(false);
+        }
+    }
+
+    IEnumerator DelayRevive()
+    {
+        yield return new UnityEngine.WaitForSeconds(RespawnTime);
+        this.ItemRevive();
+    }
+
+
+    protected void UpdateWaitTimer()
+    {
+        // Counts waiting time only after SetDirection has found the robot stopped at its target.
+        if (!reachTarget) { return; }
+
+        waitTimer += UnityEngine.Time.deltaTime;
+
+        if (waitTimer > maxWaitTime)
+        {
+            if(this.closeEatableTarget != null)
+            {
+                if (this.closeEatableTarget is ItemInfo)
+                {
+                    ItemInfo itemInfo = this.closeEatableTarget as ItemInfo;
+                    // Raising the item's required size stops robots of the current level choosing
+                    // it again, since target searches skip items above currentLevel.
+                    itemInfo.robotRequireSize++;
+                }
+            }
+            reachTarget = false;
+            changeTargetTimer = 0f;
+        }
+    }
+
+    protected override void InitilizeLevelInfo()
+    {
+        currentLevel = 1;
+        this.expImage.fillAmount = 0f;
+        this.levelUpEffect.Stop();
+
+        holeItemData = GameDataSet.Instance.GetHoleData(currentLevel, levelMode);
+
+        blackHolePic.transform.localScale = holeItemData.HoleScale * UnityEngine.Vector3.one;
+
+        ((Component)this.pipe).transform.localScale = blackHolePic.transform.localScale * 0.67f;
+
+        holeSize = originalHoleSize * holeItemData.HoleScale;
+        holeCollider.radius = holeSize;
+
+        moveSpeed = holeItemData.MoveSpeed;
+    }
+
+    protected void SetDirection(UnityEngine.Vector3 dir)
+    {
+        if (reachTarget) { return; }
+
+        // A near-zero step means the target is reached; the robot then waits before changing
+        // target.
+        if (dir.sqrMagnitude < 0.0001f)
+        {
+            reachTarget = true;
+            waitTimer = 0;
+            return;
+        }
+
+        directionFlag.transform.forward = -dir;
+
+        transform.forward = dir;
+    }
+
+    protected override void OnStart()
+    {
+        base.OnStart();
+        isPlayer = false;
+
+        InitFollowItem();
+
+        EnemyPositionMonitor.Instance.AddTarget(this);
+    }
+
+    protected void GoToFurthestTarget()
+    {
+        if (this.farTarget == null)
+        {
+            this.farTarget = FindFurthestTarget();
+            if (this.farTarget)
+            {
+                // A far target is kept for at most 5 seconds before a new one is searched.
+                this.changeTargetTimer = Time.time + 5f;
+            }
+        }
+        else
+        {
+            Vector3 b = Vector3.MoveTowards(this.transform.position, this.farTarget.position, Time.deltaTime * this.moveSpeed);
+            Vector3 position = this.transform.position;
+            b.y = position.y;
+            this.SetDirection(b - position);
+            // Clamped after the direction is set, so the robot can face outward while held at the
+            // edge.
+            b.x = UnityEngine.Mathf.Clamp(b.x, -142f, 142f);
+            b.z = UnityEngine.Mathf.Clamp(b.z, -142f, 142f);
+            this.transform.position = b;
+
+            if (this.changeTargetTimer - Time.time < 0f)
+            {
+                this.farTarget = null;
+            }
+        }
+    }
+
+    protected Transform FindFurthestTarget()
+    {
+        List<ItemInfo> elementContainer = LevelItemManager.Instance.elementContainer;
+        ItemInfo itemInfo = null;
+        float num = float.MinValue;
+        int count = elementContainer.Count;
+        Vector3 position = this.transform.position;
+        for (int i = 0; i < count; i++)
+        {
+            ItemInfo itemInfo2 = elementContainer[i];
+            if (!itemInfo2.isDead)
+            {
+                if (itemInfo2.unlocked)
+                {
+                    if (!itemInfo2.holeLocked)
+                    {
+                        if (itemInfo2.robotRequireSize <= currentLevel)
+                        {
+                            Transform transform = itemInfo2.transform;
+                            Vector3 position2 = transform.position;
+                            // Skips items more than 2 units above the robot.
+                            if (position2.y - this.transform.position.y <= 2f)
+                            {
+                                float sqrMagnitude = (position2 - position).sqrMagnitude;
+                                if (sqrMagnitude > num)
+                                {
+                                    itemInfo = itemInfo2;
+                                    num = sqrMagnitude;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        if (itemInfo != null)
+        {
+            itemInfo.lockedOwner = this;
+            return itemInfo.transform;
+        }
+        return null;
+    }
+
+    protected virtual Transform FindClosestTarget()
+    {
+        List<ItemInfo> elementContainer = LevelItemManager.Instance.elementContainer;
+        ItemInfo itemInfo = null;
+        // Starts at float.MaxValue so the first eligible item is always taken.
+        float num = 3.40282347E+38f;
+        int count = elementContainer.Count;
+        Vector3 position = this.transform.position;
+        for (int i = 0; i < count; i++)
+        {
+            ItemInfo itemInfo2 = elementContainer[i];
+            if (!itemInfo2.isDead)
+            {
+                if (itemInfo2.unlocked)
+                {
+                    if (!itemInfo2.holeLocked)
+                    {
+                        long robotRequireSize = itemInfo2.robotRequireSize;
+                        if (robotRequireSize <= (long)currentLevel)
+                        {
+                            // Only items from three levels below up to the current level count; at
+                            // level 5 that means required sizes 2 to 5.
+                            if (robotRequireSize >= (long)(currentLevel - 3))
+                            {
+                                Transform transform = itemInfo2.transform;
+                                float sqrMagnitude = (transform.position - position).sqrMagnitude;
+                                if (sqrMagnitude <= num)
+                                {
+                                    itemInfo = itemInfo2;
+                                    num = sqrMagnitude;
+                                    // Any item closer than 5 units ends the search early, so it is
+                                    // the first such item, not the nearest.
+                                    if (sqrMagnitude < 25f)
+                                    {
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        if (itemInfo != null)
+        {
+            this.closeEatableTarget = itemInfo;
+            // Locking claims the item so others skip it through holeLocked until
+            // ReleaseCloseTarget unlocks it.
+            this.closeEatableTarget.LockTarget(true);
+            itemInfo.lockedOwner = this;
+            return itemInfo.transform;
+        }
+        return null;
+    }
+
+    protected virtual void ReleaseCloseTarget()
+    {
+        this.reachTarget = false;
+        if (this.closeEatableTarget == null)
+        {
+            return;
+        }
+        this.closeEatableTarget.LockTarget(false);
+        this.closeEatableTarget = null;
+    }
+
+    protected bool AreHoleAround()
+    {
+        List<PlayerController> holesContainer = LevelItemManager.Instance.holesContainer;
+        PlayerController playerController = null;
+        float num = 3.40282347E+38f;
+        // Threat radius scales with hole size; with holeCloseDistance 5 and holeSize 2 that is 10
+        // units, compared in squared form.
+        float num2 = this.holeCloseDistance * this.holeCloseDistance * this.holeSize * this.holeSize;
+        foreach (PlayerController playerController2 in holesContainer)
+        {
+            if (!(playerController2 == null))
+            {
+                if (!(playerController2 == this))
+                {
+                    // Only holes of higher level count as threats.
+                    if (playerController2.GetItemLevel() > this.currentLevel)
+                    {
+                        float sqrMagnitude = (playerController2.transform.position - this.transform.position).sqrMagnitude;
+                        if (sqrMagnitude <= num2)
+                        {
+                            if (sqrMagnitude <= num)
+                            {
+                                playerController = playerController2;
+                                num = sqrMagnitude;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        return playerController != null;
+
+
+    }
+
+    /// <summary>
+    /// Corrects only the first axis out of range and returns; a point beyond two edges needs
+    /// another call.
+    /// </summary>
+    protected bool ClampEdge(ref UnityEngine.Vector3 position)
+    {
+        if (position.x < -BaseRobot.Edge)
+        {
+            position.x = -BaseRobot.Edge;
+            return true;
+        }
+        if (position.x > BaseRobot.Edge)
+        {
+            position.x = BaseRobot.Edge;
+            return true;
+        }
+        if (position.z < -BaseRobot.Edge)
+        {
+            position.z = -BaseRobot.Edge;
+            return true;
+        }
+        if (position.z > BaseRobot.Edge)
+        {
+            position.z = BaseRobot.Edge;
+            return true;
+        }
+        return false;
+    }
+
+    public void InstantiateBlackHoleAvatar(string assetName)
+    {
+        UnityEngine.GameObject gameObject = UnityEngine.Resources.Load<UnityEngine.GameObject>("BlackHoles/BlackHole/" + assetName);
+
+
+        UnityEngine.GameObject avatar = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(gameObject);
+
+        avatar.transform.SetParent(this.avatarObj.transform);
+
+        avatar.transform.localPosition = UnityEngine.Vector3.zero;
+
+        avatar.transform.localScale = UnityEngine.Vector3.one;
+        
+    }
+
+
+    public override void ItemDie()
+    {
+        base.ItemDie();
+        // Revives after RespawnTime seconds of scaled time.
+        base.StartCoroutine(this.DelayRevive());
+    }
+
+    public void ForceCancelTaget(UnityEngine.Transform current)
+    {
+        if (current == this.target)
+        {
+            this.target = null;
+        }
+        else if (this.farTarget == this.target)
+        {
+            this.target = null;
+        }
+    }
+
+    public static bool InRobotRange(UnityEngine.Vector3 position)
+    {
+        return position.x < Edge && position.x > -Edge
+            && position.z > -Edge && position.z < Edge;
+    }
+
+    public void ChangeVisibleState(bool flag)
+    {
+        if (this.inScreenFlag != flag)
+        {
+            this.inScreenFlag = flag;
+            foreach (var v in enemyCanvasList)
+            {
+                v.gameObject.SetActive(flag);
+            }
+        }
+    }
+
+    public void InitEnemyLevel(int level)
+    {
+        // Level picks a background and star index; with 5 stars, level 7 gives background 1 and
+        // star 1.
+        int indexX = (level - 1) / iconStar.Length;
+        int indexY = (level - 1) % iconStar.Length;
+        // Out-of-range indices fall back to 0 instead of throwing.
+        if (indexX < 0 || indexX > this.iconBg.Length - 1) { indexX = 0; }
+        if (indexY < 0 || indexY > this.iconStar.Length - 1) { indexY = 0; }
+        iconBg[indexX].SetActive(true);
+        iconStar[indexY].SetActive(true);
+    }
+
+    public PositionMonitorTargetType MonitorType {
+        get
+        {
+            return PositionMonitorTargetType.Enemy;
+        }
+    }
+}
