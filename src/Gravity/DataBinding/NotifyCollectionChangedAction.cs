@@ -1,0 +1,9 @@
+namespace Gravity.DataBinding
+{
+    public enum NotifyCollectionChangedAction
+    {
+        Add,
+        Remove,
+        Reset,
+    }
+}
