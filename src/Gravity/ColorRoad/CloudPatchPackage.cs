@@ -1,0 +1,6 @@
+namespace Gravity.ColorRoad
+{
+    public class CloudPatchPackage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Gravity.ColorRoad
+{
+    public enum SettlementResult
+    {
+        Success,
+        InvalidID,
+        Faild,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Gravity
+{
+    public static class Utility
+    {
+        public static void Swap<T>(ref T a, ref T b)
+        {
+            T temp = a;
+            a = b;
+            b = temp;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Small working replacement of the Lidgren networking library's NetDeliveryMethod.
+namespace Lidgren.Network
+{
+    public enum NetDeliveryMethod
+    {
+        ReliableOrdered,
+    }
+}

@@ -1,0 +1,7 @@
+// Small working replacement of the Lidgren networking library's NetOutgoingMessage.
+namespace Lidgren.Network
+{
+    public class NetOutgoingMessage : NetBuffer
+    {
+    }
+}

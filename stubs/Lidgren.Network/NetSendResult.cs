@@ -1,0 +1,7 @@
+// Small working replacement of the Lidgren networking library's NetSendResult.
+namespace Lidgren.Network
+{
+    public enum NetSendResult
+    {
+    }
+}
