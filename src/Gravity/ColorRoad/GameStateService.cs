@@ -1,5 +1,4 @@
 using Gravity;
-using Lidgren.Network;
 using System;
 
 namespace Gravity.ColorRoad

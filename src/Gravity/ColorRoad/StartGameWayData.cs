@@ -1,0 +1,10 @@
+namespace Gravity.ColorRoad
+{
+    /// <summary>
+    /// Starts a round.
+    /// </summary>
+    public class StartGameWayData
+    {
+        public string ItemID { get; set; }
+    }
+}
