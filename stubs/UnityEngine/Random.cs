@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: Unity's ranges (the int form leaves out the max), seedable.
+// Stand-in for UnityEngine.Random: Unity's ranges (the int form leaves out the max, the float form includes it), seedable.
 namespace UnityEngine
 {
     public static class Random
@@ -7,7 +7,21 @@ namespace UnityEngine
 
         public static void InitState(int seed) { random = new System.Random(seed); }
 
-        public static float value { get { return (float)random.NextDouble(); } }
+        /// <summary>In [0, 1], both ends included.</summary>
+        public static float value { get { return random.Next(0x1000001) / (float)0x1000000; } }
+
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f)
+                        return v;
+                }
+            }
+        }
 
         public static int Range(int min, int max)
         {
@@ -16,7 +30,7 @@ namespace UnityEngine
 
         public static float Range(float min, float max)
         {
-            return min + (float)random.NextDouble() * (max - min);
+            return min + value * (max - min);
         }
     }
 }

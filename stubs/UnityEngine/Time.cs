@@ -1,31 +1,35 @@
-// Stand-in for UnityEngine.Time: the clocks follow the frames that Engine.Frame runs.
+// Stand-in for UnityEngine.Time: the clocks follow the frames that Engine.Frame runs (realtime too).
 namespace UnityEngine
 {
     public static class Time
     {
-        public static float timeScale = 1f;
-        public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static double scaled, unscaled;
+        internal static int frame;
+
+        /// <summary>Scales deltaTime, time, WaitForSeconds and Invoke; the unscaled clocks ignore it.</summary>
+        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get { return (float)scaled; } }
+        public static float unscaledTime { get { return (float)unscaled; } }
+        public static float realtimeSinceStartup { get { return (float)unscaled; } }
+        public static int frameCount { get { return frame; } }
 
         internal static void Advance(float delta)
         {
             unscaledDeltaTime = delta;
             deltaTime = delta * timeScale;
-            time += deltaTime;
-            unscaledTime += delta;
-            realtimeSinceStartup += delta;
-            frameCount++;
+            scaled += deltaTime;
+            unscaled += delta;
+            frame++;
         }
 
         internal static void Reset()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
-            frameCount = 0;
+            deltaTime = unscaledDeltaTime = 0f;
+            scaled = unscaled = 0;
+            frame = 0;
         }
     }
 }
