@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Gravity.DataBinding
 {
     /// <summary>
-    /// A dictionary that raises CollectionChanged on Add, with the new KeyValuePair in NewItems.
+    /// A dictionary that raises CollectionChanged on Add, with the new KeyValuePair in NewItems,
+    /// and on Remove, with NewItems null.
     /// </summary>
     public class ObservableDictionary<TKey, TValue>
     {
@@ -18,6 +19,16 @@ namespace Gravity.DataBinding
             if (CollectionChanged != null)
                 CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,
                     new object[] { new KeyValuePair<TKey, TValue>(key, value) }));
+        }
+
+        public bool Remove(TKey key)
+        {
+            if (!items.Remove(key))
+                return false;
+
+            if (CollectionChanged != null)
+                CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove));
+            return true;
         }
 
         public bool TryGetValue(TKey key, out TValue value)

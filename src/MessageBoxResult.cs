@@ -1,0 +1,8 @@
+/// <summary>
+/// The answer a message box's buttons give.
+/// </summary>
+public enum MessageBoxResult
+{
+    Yes,
+    No,
+}
