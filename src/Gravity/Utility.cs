@@ -8,5 +8,10 @@ namespace Gravity
             a = b;
             b = temp;
         }
+
+        public static int GenerateRandomInt32()
+        {
+            return System.Random.Shared.Next();
+        }
     }
 }

@@ -46,6 +46,7 @@ namespace Gravity.ColorRoad
 			if (player.FreeTermlyTimes >= 3) 
 			{
 				clientService.RaiseClaimFreeTermlyAvatarEvent (InventoryResult.MaxCaimedTimes, null);
+				return;
 			}
 
 			DateTime now = TimeUtility.Now ();

@@ -1,3 +1,5 @@
+using System;
+
 namespace Gravity.ColorRoad
 {
     /// <summary>
@@ -189,6 +191,89 @@ namespace Gravity.ColorRoad
     {
         void OnCurrentComplete();
         bool CurrentLevelCompleted { get; }
+    }
+
+    /// <summary>
+    /// A mission on one KPI: each reported value changes the message's CurrentValue by the
+    /// operation, and the function compares it with the target. When it is met the message's state
+    /// becomes Completed and MissionCompleted fires once with the mission ID.
+    /// </summary>
+    public class Mission : IObjective
+    {
+        public event Action<int> MissionCompleted;
+
+        private IMissionMessage message;
+        private KPIType type;
+        private KPIValueOperation operation;
+        private KPICompleteFunction function;
+        private int targetValue;
+
+        public Mission(IMissionMessage message, KPIType type, KPIValueOperation operation, KPICompleteFunction function, int targetValue)
+        {
+            this.message = message;
+            this.type = type;
+            this.operation = operation;
+            this.function = function;
+            this.targetValue = targetValue;
+        }
+
+        public object Tag
+        {
+            get { return message; }
+        }
+
+        public bool Completed { get; private set; }
+
+        public void ReceiveEvent(KPIType type, int value)
+        {
+            if (Completed || type != this.type)
+            {
+                return;
+            }
+
+            switch (operation)
+            {
+                case KPIValueOperation.Add:
+                    message.CurrentValue += value;
+                    break;
+                case KPIValueOperation.Overwrite:
+                    message.CurrentValue = value;
+                    break;
+                case KPIValueOperation.OverTop:
+                    message.CurrentValue = Math.Max(message.CurrentValue, value);
+                    break;
+            }
+
+            if (IsMet(message.CurrentValue))
+            {
+                OnComplete();
+            }
+        }
+
+        public void OnComplete()
+        {
+            Completed = true;
+            message.State = MissionState.Completed;
+            if (MissionCompleted != null)
+            {
+                MissionCompleted(message.MissionID);
+            }
+        }
+
+        private bool IsMet(int value)
+        {
+            switch (function)
+            {
+                case KPICompleteFunction.Less: return value < targetValue;
+                case KPICompleteFunction.LessEqual: return value <= targetValue;
+                case KPICompleteFunction.Greater: return value > targetValue;
+                case KPICompleteFunction.GreaterEqual: return value >= targetValue;
+                case KPICompleteFunction.Equal: return value == targetValue;
+                case KPICompleteFunction.NotEqual: return value != targetValue;
+                case KPICompleteFunction.Always: return true;
+                default: return false;
+            }
+        }
     }
 
 }

@@ -1,0 +1,32 @@
+// Stand-in for the platform SDK's billing: products are registered, and every purchase fails
+// (unpaid).
+using System;
+
+namespace Gravity.Platform
+{
+    public class ServiceProviderManager
+    {
+        public static ServiceProviderManager Instance { get; } = new ServiceProviderManager();
+
+        public ProductCollection Products { get; } = new ProductCollection();
+
+        public event Action<PurchaseArgs> PurchaseSucceeded;
+        public event Action<PurchaseArgs, string> PurchaseFailed;
+        public event Action<PurchaseArgs> RestoreProductItem;
+
+        public void Init()
+        {
+        }
+
+        /// <summary>
+        /// Nothing is paid here: the purchase fails.
+        /// </summary>
+        public void Purchase(PurchaseArgs args)
+        {
+            if (PurchaseFailed != null)
+            {
+                PurchaseFailed(args, "unpaid");
+            }
+        }
+    }
+}
