@@ -13,8 +13,6 @@ public class BagManager
 {
     private static BagManager instance;
 
-    private readonly StateMessageEx stateMsg = new StateMessageEx();
-
     /// <summary>
     /// Created on first use, and listens to the pushes from then on.
     /// </summary>
@@ -32,6 +30,10 @@ public class BagManager
     /// The inventory, holding the same item instances as the dictionaries below.
     /// </summary>
     public InventoryMessageEx InventoryMsg { get; } = new InventoryMessageEx();
+    /// <summary>
+    /// The state, holding the same item instances as the dictionaries below.
+    /// </summary>
+    public StateMessageEx StateMsg { get; } = new StateMessageEx();
     public ObservableDictionary<string, UnlockItem> UnlockItemDictionary { get; } = new ObservableDictionary<string, UnlockItem>();
     public ObservableDictionary<string, TermlyItem> TermlyItems { get; } = new ObservableDictionary<string, TermlyItem>();
     public ObservableDictionary<int, MissionItem> AchivementMissionItems { get; } = new ObservableDictionary<int, MissionItem>();
@@ -67,9 +69,9 @@ public class BagManager
     {
         var pushed = new StateMessageEx();
         pushed.Deserialize(buffer);
-        Merge(pushed.DailyRewardItems, stateMsg.DailyRewardItems, DailyRewardDictionary, (item, from) => item.State = from.State);
-        Merge(pushed.AchivementMissionItems, stateMsg.AchivementMissionItems, AchivementMissionItems, UpdateMission);
-        Merge(pushed.DailyMissionItems, stateMsg.DailyMissionItems, DailyMissionItems, UpdateMission);
+        Merge(pushed.DailyRewardItems, StateMsg.DailyRewardItems, DailyRewardDictionary, (item, from) => item.State = from.State);
+        Merge(pushed.AchivementMissionItems, StateMsg.AchivementMissionItems, AchivementMissionItems, UpdateMission);
+        Merge(pushed.DailyMissionItems, StateMsg.DailyMissionItems, DailyMissionItems, UpdateMission);
     }
 
     /// <summary>
