@@ -15,6 +15,10 @@ namespace Host
 
         static void MainMenu()
         {
+            var ui = new GameObject("UI");
+            ui.AddComponent<ScreenManagerEx>();
+            ui.AddComponent<MessageBoxManager>();
+            ui.AddComponent<ToastViewModel>();
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the platform SDK's billing: products are registered, and every purchase fails
-// (unpaid).
+// Stand-in for the platform SDK: billing (products are registered, and every purchase fails:
+// unpaid) and the exit dialog (there is none, so it never completes and the game asks itself).
 using System;
+using UnityEngine;
 
 namespace Gravity.Platform
 {
@@ -13,6 +14,7 @@ namespace Gravity.Platform
         public event Action<PurchaseArgs> PurchaseSucceeded;
         public event Action<PurchaseArgs, string> PurchaseFailed;
         public event Action<PurchaseArgs> RestoreProductItem;
+        public event Action<bool> OnGameExitComplete;
 
         public void Init()
         {
@@ -27,6 +29,11 @@ namespace Gravity.Platform
             {
                 PurchaseFailed(args, "unpaid");
             }
+        }
+
+        public void ExitGame()
+        {
+            Debug.Log("ServiceProviderManager.ExitGame");
         }
     }
 }
