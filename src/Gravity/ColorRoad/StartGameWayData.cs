@@ -6,5 +6,6 @@ namespace Gravity.ColorRoad
     public class StartGameWayData
     {
         public string ItemID { get; set; }
+        public GameType GameType { get; set; }
     }
 }
