@@ -377,7 +377,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
         if (countDownTimer.IsEnd)
         {
             countDownTimer.Reset();
-            foreach (var item in termlyAvatarList)
+            foreach (var item in termlyAvatarList.ToArray())
             {
                 item.UpdateCountDown(secondsTimeSpan);
                 // Raised once per item inside the loop; the view reads CountDown from the equipped
@@ -996,7 +996,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
                 if (BagManager.Instance.InventoryMsg.MissionItems.TryGetValue(missionData.MissionID, out missionItem))
                 {
                     model.InitMissionMessage(missionItem, missionData);
-                    BagManager.Instance.InventoryMsg.MissionItems.PropertyChanged += AvatarUnlockMissionItems_PropertyChanged;
+                    missionItem.PropertyChanged += AvatarUnlockMissionItems_PropertyChanged;
                     avatarMissionList.Add(model);
                 }
             }

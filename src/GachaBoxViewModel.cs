@@ -223,8 +223,8 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 
 	void BegainGachaBox()
 	{
-		hsm.ChangeState("LotteryState", true);
 		categoryID = GameDataSet.Instance.GetGachaBoxData(gachaData.ItemID).CategoryID;
+		hsm.ChangeState("LotteryState", true);
 	}
 
 	void InitHSM()
