@@ -301,7 +301,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	public ICommand OpenDailyMissionCommand { get; set; }
 
 	private bool powerUpAdHide = false;
-	private int selectedIndex;
+	private int selectedIndex = -1;
 	public int SelectedIndex
 	{
 		get
