@@ -14,6 +14,7 @@ namespace Host
         public static void Register()
         {
             Engine.RegisterScene("MainMenu", MainMenu);
+            RoundScenes.Register();
         }
 
         static void MainMenu()

@@ -270,7 +270,7 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
                 AnalyticsManager.Instance.SendEvent("DoubleRewardAD");
                 if (adData.ItemAdsType == AdsType.RewardedVideo)
                 {
-                    ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ViewRewardVideo);
+                    ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ViewRewardVideo, 1);
                 }
 
                 // The reward is granted only after the ad finishes. Skipped or failed ads change
@@ -379,7 +379,7 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
         }
 
         RewardGetter.Instance.SetRankRewardInfo(1, ExpCount, GoldCount);
-        ClientService.Instance.ServerService.BattleRoyaleStatistic(rank);
+        ClientService.Instance.ServerService.BattleRoyaleStatistic(rank, false);
         NotifyPropertyChanged("ShowSettleFX");
         ScoreViewModel.Instance.UpdateSettleObjectState(LevelMode.BattleRoyale, Rank);
 

@@ -493,7 +493,7 @@ public class GameMenuViewModel : BindableMonoBehaviour
     private void OpenLevelAd(bool isFail)
     {
         WBServiceProvider wbProvider = WBServiceProvider.Instance;
-        AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(isFail ? AdCategory.LevelFail : AdCategory.LevelSucceed);
+        AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(isFail ? AdCategory.LevelFail : AdCategory.LevelSuccess);
         wbProvider.OpenAds(advertisementItem.AdSceneID);
     }
 

@@ -205,7 +205,7 @@ public class BlackHoleCreater : MonoBehaviour
 
             CreateEnemyBlackHole(GetRandomIndex(), prefab, enemyName, GetRandomHeadLabelName(), headIcon, verify);
             //添加黑洞入榜
-            ScoreViewModel.Instance.AddBalckHoleInfo(enemyName, headIcon, verify, CurrencyType.gold, 0, 1);
+            ScoreViewModel.Instance.AddBalckHoleInfo(enemyName, headIcon, verify, 1, 0, 1);
         }
     }
 
@@ -244,10 +244,10 @@ public class BlackHoleCreater : MonoBehaviour
             PlayerCharacter.Instance.PlayerName,
             randomFlhead,
             verify,
-            CurrencyType.gold,
+            1,
             0
         );
-        ScoreViewModel.Instance.AddBalckHoleInfo(PlayerCharacter.Instance.PlayerName, randomFlhead, verify, CurrencyType.gold, 0, 1, true);
+        ScoreViewModel.Instance.AddBalckHoleInfo(PlayerCharacter.Instance.PlayerName, randomFlhead, verify, 1, 0, 1, true);
 
         player.headIcon = randomFlhead;
         player.isFlagHead = verify;

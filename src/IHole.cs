@@ -1,0 +1,6 @@
+/// <summary>
+/// A black hole: the player's, a robot's or a tornado.
+/// </summary>
+public interface IHole
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The kind of object EnemyPositionMonitor follows.
+/// </summary>
+public enum PositionMonitorTargetType
+{
+    Enemy
+}
