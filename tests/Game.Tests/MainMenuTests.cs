@@ -240,8 +240,7 @@ namespace Game.Tests
                 Assert.Equal("Map1", GlobalInfoManager.Instance.CurrentSceneAssets);
                 Assert.Equal("Scene1", SavedPlayer.CurrentSceneId);
                 Assert.Equal("Avatar1", SavedPlayer.LastGameUsedAvatarName);
-                Assert.Equal(new[] { PowerUpType.SpeedUp }, PlayerPowerUpController.Instance.GetAllPowerUp().Keys);
-                // Once the round's scenes are registered: Assert.Equal(new[] { "City", "Map1" }, UnityEngine.Engine.LoadedScenes);
+                Assert.Equal(new[] { "City", "Map1" }, UnityEngine.Engine.LoadedScenes);
             }
         }
 
