@@ -348,7 +348,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Points the copied fields that refer into the original tree at the clones; lists and arrays are copied.</summary>
+        /// <summary>Points the copied fields that refer into the original tree at the clones; lists, arrays and dictionaries are copied.</summary>
         static void Remap(Component c, Dictionary<Object, Object> map)
         {
             for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -378,6 +378,13 @@ namespace UnityEngine
                 IList copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object e in list)
                     copy.Add(Remap(e, map));
+                return copy;
+            }
+            if (value is IDictionary dictionary && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                IDictionary copy = (IDictionary)Activator.CreateInstance(value.GetType());
+                foreach (DictionaryEntry e in dictionary)
+                    copy.Add(e.Key, Remap(e.Value, map));
                 return copy;
             }
             return value;
