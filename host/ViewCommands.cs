@@ -17,13 +17,17 @@ namespace Host
     /// </summary>
     public static class ViewCommands
     {
-        /// <summary>The list that each setter-only ICollectionView property of a source views.</summary>
+        /// <summary>
+        /// The list that each setter-only ICollectionView property of a source views, in the order
+        /// they are handed: the skin panel's views before the main menu's carousel, whose refresh
+        /// (the items' Index) stands while the main menu shows.
+        /// </summary>
         static readonly Dictionary<string, string> CollectionViews = new Dictionary<string, string>
         {
             { "AchivementViewModel.AchivementView", "AchivementList" },
-            { "AvatarViewModel.AvatarMainMenuCollectionView", "AvatarList" },
             { "AvatarViewModel.AvatarCollectionView", "AvatarList" },
             { "AvatarViewModel.HeadLabelCollectionView", "HeadLabelList" },
+            { "AvatarViewModel.AvatarMainMenuCollectionView", "AvatarList" },
             { "DailyMissionViewModel.DailyMissionView", "DailyMissionList" },
             { "GameAssetsViewModel.CollectionView", "GameAssetsList" },
             { "MainMenuViewModel.GameSceneListCollection", "GameSceneList" },
@@ -34,13 +38,13 @@ namespace Host
 
         public static void HandCollectionViews(object source, string name)
         {
-            foreach (PropertyInfo property in source.GetType().GetProperties(Public))
+            foreach (var view in CollectionViews)
             {
-                string list;
-                if (property.PropertyType == typeof(ICollectionView) && !property.CanRead
-                    && CollectionViews.TryGetValue(source.GetType().Name + "." + property.Name, out list))
+                PropertyInfo property = source.GetType().GetProperty(view.Key.Substring(view.Key.IndexOf('.') + 1), Public);
+                if (view.Key.StartsWith(source.GetType().Name + ".") && property != null
+                    && property.PropertyType == typeof(ICollectionView) && !property.CanRead)
                 {
-                    PropertyInfo listProperty = source.GetType().GetProperty(list, Public);
+                    PropertyInfo listProperty = source.GetType().GetProperty(view.Value, Public);
                     property.SetValue(source, new CollectionView(Items(source, listProperty)));
                 }
             }

@@ -80,7 +80,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 		}, null);
 
 		// 更新GameTime任务
-		BagManager.Instance.AchivementMissionItems.CollectionChanged += MissionItems_CollectionChanged;
+		BagManager.Instance.DailyMissionItems.CollectionChanged += MissionItems_CollectionChanged;
 		// The first callback runs when the panel state is entered, the second when it is left;
 		// leaving clears currentModel so a late claim reply shows no reward box.
 		ScreenManagerEx.Instance.RegisterStateEvent("DailyMissionPanel", () => {
@@ -100,7 +100,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 					var currentTime = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.LastStartGameTime;
 					currentTime += PlayerCharacter.Instance.PlayerMsg.DailyLastGameDuration;
 
-					ClientService.Instance.ServerService.UpdateObjectiveState (KPIType.GameTime, Mathf.Min((int)currentTime.TotalMinutes, 0));
+					ClientService.Instance.ServerService.UpdateObjectiveState (KPIType.GameTime, Mathf.Max((int)currentTime.TotalMinutes, 0));
 				}
 			}
 		
@@ -130,7 +130,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 		}
 
 		ClientService.Instance.ReplyClaimMissionRewardEvent -= Instance_ReplyClaimMissionRewardEvent;
-		BagManager.Instance.AchivementMissionItems.CollectionChanged -= MissionItems_CollectionChanged;
+		BagManager.Instance.DailyMissionItems.CollectionChanged -= MissionItems_CollectionChanged;
 
 		BindingManager.Instance.RemoveSource(this);
 	}

@@ -2195,7 +2195,7 @@ namespace Gravity.ColorRoad
 			}
 
 			if (!unlockAvatar) {
-				if (inventory.UnlockItems.ContainsKey (itemID)) {
+				if (inventory.UnlockItems.ContainsKey (itemID) && inventory.UnlockItems [itemID].IsUnlock) {
 					unlockAvatar = true;
 				}
 			}
