@@ -203,10 +203,12 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
 
     void Awake()
     {
-        // Awake resets both the singleton and the round clock. The attack weight is measured from
-        // this scene object's creation.
+        // Awake resets the singleton, the round clock and the count of robots hunting the player
+        // (robots frozen or removed mid-hunt never give theirs back). The attack weight is measured
+        // from this scene object's creation.
         instance = this;
         this.startTime = Time.time;
+        BattleRoyaleRobot.nbTargetPlayer = 0;
     }
 
     void OnDisable()

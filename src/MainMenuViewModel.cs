@@ -592,11 +592,16 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 
 	/// <summary>
 	/// Closes the power-up dialog, if any, before opening the search box. StartGameAction runs as
-	/// the callback once a virtual opponent is found.
+	/// the callback once a virtual opponent is found; Solo starts at once.
 	/// </summary>
 	private void FindVirtualPlayer()
 	{
 		MessageBoxManager.Instance.CloseCurrentMessagebox(true);
+		if (startGameType == GameType.SoloGame)
+		{
+			StartGameAction();
+			return;
+		}
 		MessageBoxManager.Instance.Open("VirtualFindMessageBox", ScreenPanelsContainer.DummyMsgBoxArgs);
 		VirtualFindPlayerViewModel.Instance.FindVirtualPlayer(startGameType, StartGameAction);
 	}

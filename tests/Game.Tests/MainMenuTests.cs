@@ -74,7 +74,7 @@ namespace Game.Tests
         }
 
         /// <summary>The KPI events the server is sent (no mission of the data counts the name changes).</summary>
-        sealed class Kpis : IObjective
+        internal sealed class Kpis : IObjective
         {
             public readonly List<KPIType> Posted = new List<KPIType>();
             public object Tag { get { return null; } }
