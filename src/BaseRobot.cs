@@ -126,6 +126,35 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         transform.forward = dir;
     }
 
+    /// <summary>
+    /// With a larger hole around, heads for the furthest item; otherwise chases the closest one
+    /// (the furthest if none is in its range) until it is gone, waited at or 5 seconds old.
+    /// </summary>
+    protected override void OnUpdate()
+    {
+        if (!roundTimer.isStart || roundTimer.isGameOver || isDead) { return; }
+
+        UpdateWaitTimer();
+        bool holeAround = AreHoleAround();
+        if (holeAround || target == null || !target.gameObject.activeInHierarchy || changeTargetTimer - Time.time < 0f)
+        {
+            ReleaseCloseTarget();
+            target = holeAround ? null : FindClosestTarget();
+            if (target != null) { changeTargetTimer = Time.time + 5f; }
+        }
+        if (target == null)
+        {
+            GoToFurthestTarget();
+            return;
+        }
+
+        Vector3 position = Vector3.MoveTowards(transform.position, target.position, Time.deltaTime * moveSpeed);
+        position.y = transform.position.y;
+        SetDirection(position - transform.position);
+        ClampEdge(ref position);
+        transform.position = position;
+    }
+
     protected override void OnStart()
     {
         base.OnStart();

@@ -309,6 +309,7 @@ public class GameMenuViewModel : BindableMonoBehaviour
     private void ReturnHomeTown()
     {
         CloseBanner();
+        Time.timeScale = 1;
         SceneLoaderManager.LoadScene("MainMenu");
     }
 

@@ -1049,7 +1049,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		{
 			ParticleController.Instance.PlayGoldFx();
 			ExpProgress = PlayerCharacter.Instance.PlayerMsg.CurrentLevelExp / PlayerCharacter.Instance.NextLevelExp;
-			aimAscend = RewardGetter.Instance.rankInfoRecord.rankCurrencyReward / PlayerCharacter.Instance.NextLevelExp;
+			aimAscend = RewardGetter.Instance.rankInfoRecord.rankExpReward / PlayerCharacter.Instance.NextLevelExp;
 			var temp = ExpProgress;
 			ExpProgress = ExpProgress - aimAscend;
 			aimAscend = temp;
@@ -1156,6 +1156,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		{
 			ParticleController.Instance.PlayExpFx();
 			isLastTimeAscendExp = true;
+			RewardGetter.Instance.rankInfoRecord = null;
 			return;
 		}
 		ExpProgress = Mathf.Lerp(ExpProgress, aimAscend, Time.deltaTime * 4f);

@@ -230,7 +230,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         holeSize = originalHoleSize * holeItemData.HoleScale;
         holeCollider.radius = holeSize;
 
-        moveSpeed = holeItemData.MoveSpeed;
+        moveSpeed = Mathf.Max(holeItemData.MoveSpeed, initSpeed);
 
         eatTargets = new Dictionary<string, int>();
 
@@ -591,7 +591,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         holeSize = originalHoleSize * holeItemData.HoleScale;
         holeCollider.radius = holeSize;
 
-        moveSpeed = holeItemData.MoveSpeed;
+        moveSpeed = Mathf.Max(holeItemData.MoveSpeed, initSpeed);
 
         if (uiCamera != null) {
             if (!uiCamera.activeInHierarchy) {

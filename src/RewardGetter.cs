@@ -9,7 +9,7 @@ public class RewardGetter : MonoBehaviour
     private static RewardGetter instance;
 
     /// <summary>
-    /// Null until a round has paid.
+    /// Null until a round has paid, and again once the main menu has shown it.
     /// </summary>
     public PlayerRankInfoRecord rankInfoRecord;
 

@@ -255,8 +255,8 @@ public class ScoreViewModel : BindableMonoBehaviour
         item.Score += score;
         item.Level = level;
 
-        UpdatePlayerInfo();
         RefreshCollectionView();
+        UpdatePlayerInfo();
 
         if (playerName == this.playerName)
         {
@@ -286,12 +286,12 @@ public class ScoreViewModel : BindableMonoBehaviour
     }
 
     /// <summary>
-    /// The rank is read from the stored RankNumber and not from the view order; throws if the
-    /// player's own name is not registered.
+    /// The rank is the player's place in the sorted view; throws if the player's own name is not
+    /// registered.
     /// </summary>
     public void UpdatePlayerInfo()
     {
-        PlayerRank = playersDictionary[playerName].RankNumber;
+        PlayerRank = playersDictionary[playerName].Index + 1;
         PlayerScore = playersDictionary[playerName].Score;
     }
 

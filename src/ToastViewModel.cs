@@ -24,7 +24,7 @@ public class ToastViewModel : BindableMonoBehaviour
 		}
 	}
 
-    float lastShowTime = 0.0f;
+    float lastShowTime = float.MinValue;
     string description;
     public string Description
     {
