@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 
 namespace Game.Tests
 {
@@ -21,6 +23,18 @@ namespace Game.Tests
         }
 
         public string SaveFile { get { return Path.Combine(Folder, "userdata.json"); } }
+
+        /// <summary>The names of the open message boxes, the top one last.</summary>
+        public static string[] Boxes() { return MessageBoxManager.Instance.Boxes.Select(box => box.Key).ToArray(); }
+
+        /// <summary>Edits the save in the folder, for the next start to find.</summary>
+        public static void EditSave(string folder, Action<JObject> edit)
+        {
+            string file = Path.Combine(folder, "userdata.json");
+            JObject save = JObject.Parse(File.ReadAllText(file));
+            edit(save);
+            File.WriteAllText(file, save.ToString());
+        }
 
         public string Do(string command)
         {

@@ -6,6 +6,7 @@ using Gravity.ColorRoad;
 using Gravity.DataBinding;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Game.Tests.HostRun;
 
 namespace Game.Tests
 {
@@ -24,13 +25,13 @@ namespace Game.Tests
             string folder;
             using (var run = new HostRun())
                 folder = run.Folder;
-            string file = Path.Combine(folder, "userdata.json");
-            JObject save = JObject.Parse(File.ReadAllText(file));
-            save["player"]["Username"] = "Ann";
-            save["player"]["Level"] = 5;
-            save["player"]["TotalExp"] = 1150;
-            save["player"]["CurrentLevelExp"] = 150;
-            File.WriteAllText(file, save.ToString());
+            EditSave(folder, save =>
+            {
+                save["player"]["Username"] = "Ann";
+                save["player"]["Level"] = 5;
+                save["player"]["TotalExp"] = 1150;
+                save["player"]["CurrentLevelExp"] = 150;
+            });
 
             var output = new StringWriter();
             TextWriter stdout = Console.Out;
@@ -62,16 +63,6 @@ namespace Game.Tests
         static MainMenuViewModel Menu { get { return (MainMenuViewModel)BindingManager.Instance.GetSource("MainMenuViewModel"); } }
 
         static Player SavedPlayer { get { return DatabaseService.Instance.FindPlayer(); } }
-
-        static string[] Boxes() { return MessageBoxManager.Instance.Boxes.Select(box => box.Key).ToArray(); }
-
-        static void EditSave(string folder, Action<JObject> edit)
-        {
-            string file = Path.Combine(folder, "userdata.json");
-            JObject save = JObject.Parse(File.ReadAllText(file));
-            edit(save);
-            File.WriteAllText(file, save.ToString());
-        }
 
         /// <summary>The KPI events the server is sent (no mission of the data counts the name changes).</summary>
         internal sealed class Kpis : IObjective

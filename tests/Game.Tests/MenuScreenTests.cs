@@ -38,10 +38,7 @@ namespace Game.Tests
                 using (var run = new HostRun())
                     folder = run.Folder;
             }
-            string file = Path.Combine(folder, "userdata.json");
-            JObject save = JObject.Parse(File.ReadAllText(file));
-            edit(save);
-            File.WriteAllText(file, save.ToString());
+            HostRun.EditSave(folder, edit);
             return new HostRun(folder);
         }
 

@@ -5,6 +5,7 @@ using Gravity.ColorRoad;
 using Ninja.Data;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.HostRun;
 using Kpis = Game.Tests.MainMenuTests.Kpis;
 
 namespace Game.Tests
@@ -32,8 +33,6 @@ namespace Game.Tests
         static PlayerController Player { get { return ScoreViewModel.Instance.player; } }
 
         static List<T> Holes<T>() where T : PlayerController { return LevelItemManager.Instance.holesContainer.OfType<T>().ToList(); }
-
-        static string[] Boxes() { return MessageBoxManager.Instance.Boxes.Select(box => box.Key).ToArray(); }
 
         static Player Saved { get { return DatabaseService.Instance.FindPlayer(); } }
 

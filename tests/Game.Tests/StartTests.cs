@@ -71,9 +71,7 @@ namespace Game.Tests
                 Assert.Equal(missions, BagManager.Instance.StateMsg.DailyMissionItems.Keys);
             }
 
-            JObject save = JObject.Parse(File.ReadAllText(Path.Combine(folder, "userdata.json")));
-            save["player"]["LastStartGameTime"] = DateTime.Now.AddDays(-1);
-            File.WriteAllText(Path.Combine(folder, "userdata.json"), save.ToString());
+            HostRun.EditSave(folder, save => save["player"]["LastStartGameTime"] = DateTime.Now.AddDays(-1));
             using (var run = new HostRun(folder))
             {
                 Assert.Equal(0, PlayerCharacter.Instance.PlayerMsg.GachaBoxTimes);
