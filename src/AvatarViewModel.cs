@@ -12,7 +12,7 @@ using Gravity.DataBinding;
 /// builds all lists and subscribes to bag and server events; OnDestroy removes every one of those
 /// handlers, so a new subscription needs its matching removal there.
 /// </summary>
-public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
+public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICollectWaySelectItem
 {
     private class UnlockAvatar
     {
@@ -1469,6 +1469,20 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
         {
             CurrentTableType = (AvatarPanelTable)Enum.Parse(typeof(AvatarPanelTable), tableName);
         }
+    }
+
+    public void SelectItem(ItemType itemType, string itemID)
+    {
+        OpenPanel("SkinMenu", itemType.ToString());
+        if (itemType == ItemType.Avatar)
+        {
+            RefreshAvatarMenuSelectByItemID(itemID);
+            return;
+        }
+
+        var headLabel = headLabelList.FirstOrDefault(item => item.ItemID == itemID);
+        if (headLabel != null)
+            HeadLabelSelectedIndex = headLabel.Index;
     }
 
     [ContextMenu("EnterAvatar")]

@@ -335,5 +335,30 @@ namespace Game.Tests
                 Assert.Equal(new[] { "SelectPowerUpMessageBox" }, Boxes());
             }
         }
+
+        [Fact]
+        public void ASelectItemWayOpensTheSkinMenuOnItsItem()
+        {
+            string folder;
+            using (var run = new HostRun())
+                folder = run.Folder;
+            // The third daily mission is 303, whose way (Way3) selects the ad avatar Avatar3.
+            EditSave(folder, save =>
+            {
+                var missions = (JObject)save["state"]["DailyMissionItems"];
+                missions.Remove("304");
+                missions["303"] = new JObject { ["MissionID"] = 303 };
+            });
+            using (var run = new HostRun(folder))
+            {
+                run.Do("SignInViewModel.ExitCommand");
+                run.Do("MainMenuViewModel.OpenDailyMissionCommand");
+                run.Do("DailyMissionViewModel.DailyMissionList[2].SelectCommand");
+                Assert.Equal("SkinMenu", ScreenManagerEx.Instance.CurrentState);
+                Assert.Equal("Avatar3", AvatarViewModel.Instance.CurrentAvatarItem.ItemID);
+                run.Do("AvatarViewModel.ExitAvatarPanel");
+                Assert.Equal("DailyMissionPanel", ScreenManagerEx.Instance.CurrentState);
+            }
+        }
     }
 }
