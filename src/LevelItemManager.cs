@@ -38,11 +38,15 @@ public class LevelItemManager : MonoBehaviour
     public void RegisterHole(PlayerController hole)
     {
         holesContainer.Add(hole);
+        if (levelMode == LevelMode.BattleRoyale)
+            BattleRoyaleViewModel.Instance.HoleCount = holesContainer.Count;
     }
 
     public void UnregisterHole(PlayerController hole)
     {
         holesContainer.Remove(hole);
+        if (levelMode == LevelMode.BattleRoyale)
+            BattleRoyaleViewModel.Instance.HoleCount = holesContainer.Count;
     }
 
     public void UpdateTopHoleMedal(string playerIdentifier)

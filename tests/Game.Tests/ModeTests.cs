@@ -95,13 +95,20 @@ namespace Game.Tests
             using (HostRun run = Enter("EnterBattleGame"))
             {
                 List<BattleRoyaleRobot> robots = Holes<BattleRoyaleRobot>();
+                Assert.Equal("BattleRoyaleViewModel.HoleCount: 8", run.Do("BattleRoyaleViewModel.HoleCount"));
                 Grow(robots[0], 1);
                 Swallow(run, robots[0], robots[1]);
                 Assert.Equal(7, LevelItemManager.Instance.holesContainer.Count);
+                Assert.Equal("BattleRoyaleViewModel.HoleCount: 7", run.Do("BattleRoyaleViewModel.HoleCount"));
 
                 run.Do("seconds 7"); // past the 6 s after which a classic robot comes back
                 Assert.True(robots[1] == null);
                 Assert.DoesNotContain(robots[1], LevelItemManager.Instance.holesContainer);
+
+                // The holes left when the player is swallowed are the rank its box shows.
+                Swallow(run, robots[0], Player);
+                Assert.Equal(new[] { "RoyaleStatisticMenu" }, Boxes());
+                Assert.Equal(BattleRoyaleViewModel.Instance.Rank, BattleRoyaleViewModel.Instance.HoleCount);
             }
         }
 
