@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Gravity;
+using Gravity.ColorRoad;
 using Lidgren.Network;
 using Xunit;
 
@@ -42,6 +44,20 @@ namespace Game.Tests
             clash.RegisterHandler(2, Second);
             Assert.Throws<ArgumentException>(() => handlers.AddHandlers(clash));
             Assert.Equal(First, handlers.GetHandler(2));
+        }
+
+        [Fact]
+        public void TheClientServiceTableRaisesTheEventOfAServerMessage()
+        {
+            var msg = new NetIncomingMessage();
+            msg.Write((int)LoginResult.AccountNotExists);
+            msg.Write("s1");
+            var logins = new List<string>();
+            Action<LoginResult, string> onLogin = (r, id) => logins.Add(r + " " + id);
+            ClientService.Instance.ReplyLoginEvent += onLogin;
+            ClientService.Instance.handlers.GetHandler((ushort)ClientServiceMsgType.ReplyLogin)?.Invoke(msg);
+            ClientService.Instance.ReplyLoginEvent -= onLogin;
+            Assert.Equal(new[] { "AccountNotExists s1" }, logins);
         }
     }
 }

@@ -85,6 +85,7 @@ namespace Gravity.ColorRoad {
 
 		private ClientService() {
 			handlers = new NetworkMessageHandlers();
+			RegisterHandlers();
 		}
 
         /// <summary>

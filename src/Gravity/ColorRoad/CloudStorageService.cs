@@ -44,6 +44,7 @@ namespace Gravity.ColorRoad
         private SyncMode syncMode = SyncMode.Full;
         private bool initialized;
         private bool enableSync;
+        private bool awaitingReply;  // a sent snapshot is not confirmed or refused yet
         private int uploadCounter;
         private WorkerThread worker;
         private Timer timer;
@@ -90,6 +91,7 @@ namespace Gravity.ColorRoad
             this.serverPackage = serverPackage;
             this.syncMode = mode;
             this.enableSync = true;
+            awaitingReply = false;
 
             worker = new WorkerThread( new Action( DoSyncToServer ) );
             worker.Start();
@@ -120,6 +122,7 @@ namespace Gravity.ColorRoad
         // callback when server sent the result of sync
         private void OnReplySyncCloudDocument( CloudStorageResult result )
         {
+            awaitingReply = false;
 
             // Any failed diff sync falls back to a full upload on the next run, so the server can
             // recover from a diff it could not apply.
@@ -138,6 +141,7 @@ namespace Gravity.ColorRoad
         // callback when server returned the result of upload
         private void OnReplyUploadCloudDocument( CloudStorageResult result )
         {
+            awaitingReply = false;
             if ( result != CloudStorageResult.Success )
             {
                 Debug.LogErrorFormat( "OnReplyUploadCloudDocument, result={0}", result );
@@ -161,19 +165,25 @@ namespace Gravity.ColorRoad
 
         private void DoSyncToServer()
         {
+            // localPackage is the snapshot the next reply confirms, so it is not replaced until
+            // that reply has come.
+            if ( awaitingReply )
+                return;
+
             if ( enableDebug )  {
                 sw.Reset();
                 sw.Start();
             }
 
-            // A fresh snapshot is taken on every run. In Full mode it is sent whole; in Diff mode
-            // it is compared with the last confirmed server state.
+            // A fresh snapshot is taken on every run that is not waiting for a reply. In Full mode it
+            // is sent whole; in Diff mode it is compared with the last confirmed server state.
             localPackage = DatabaseService.Instance.CreateDocumentPackage();
 
             bool requested = true;
 
             if ( syncMode == SyncMode.Full )
             {
+                awaitingReply = true;
                 ClientNetworkService.Instance.ServerService.UploadCloudDocument( localPackage );
             }
             else
@@ -184,6 +194,7 @@ namespace Gravity.ColorRoad
                 // Nothing is sent when no document's version or data changed, which saves an empty
                 // request.
                 if ( CheckChanged( package ) )  {
+                    awaitingReply = true;
                     ClientNetworkService.Instance.ServerService.SyncCloudDocument( package );
                 }
                 else  {  // skip to send update request due to no changed.

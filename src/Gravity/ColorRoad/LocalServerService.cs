@@ -347,6 +347,7 @@ namespace Gravity.ColorRoad
 
 		private void OnDailyGameTimeMissionReset()
 		{
+			dailyGameTimeMissionTask = null;
 			int targetValue = 0;
 			foreach (KeyValuePair<int, DailyMissionData> pair in gameData.dailyMissionDataDictionary) 
 			{
@@ -620,7 +621,7 @@ namespace Gravity.ColorRoad
 			}
 			else
 			{
-				RandomVirtualIndex(4, 200, ref virtualIndex);
+				RandomVirtualIndex(4, 200, ref player.VirtualHeadIcons.headIconsIndex);
 			}
 
 			player.VirtualHeadIcons.headIconsIndex.AddRange(virtualIndex);
@@ -1340,7 +1341,7 @@ namespace Gravity.ColorRoad
 				KPIConfig dailyKPIConfig = gameData.GetKPIConfig (dailyMissionData.Type);
 				Mission mission = new Mission (it, dailyKPIConfig.Type, dailyKPIConfig.Operation, dailyKPIConfig.Function, dailyMissionData.TargetValue);
 				objectiveManager.AddObjective (mission);
-				mission.MissionCompleted += mission_MissionCompleted;
+				mission.MissionCompleted += dailyMission_MissionCompleted;
 			}
 
 			SaveState ();
