@@ -556,14 +556,15 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		BindingManager.Instance.RemoveSource(this);
 	}
 	/// <summary>
-	/// Runs every frame. Outside Valid it recomputes the state from the time since the last reward.
+	/// Runs every frame. Outside Valid and None (an ad or its claim under way) it recomputes the
+	/// state from the time since the last reward.
 	/// The cooldown is 5 minutes: with LastRewardTime 3 minutes ago the state is CountDown, and at
 	/// 5 minutes or more it is Valid or Invalid, depending on whether a rewarded video can be
 	/// shown.
 	/// </summary>
 	private void VerifyAdReward()
 	{
-		if (CurrentAdState != AdState.Valid)
+		if (CurrentAdState != AdState.Valid && CurrentAdState != AdState.None)
 		{
 			// Re-set every frame so that this check and DoTimeTick both compare against the same
 			// 5-minute span.
@@ -714,7 +715,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		CurrentAdState = AdState.Valid;
 	}
 	/// <summary>
-	/// Builds the flag list, followed by the head icons. It then reselects the stored flag, falling
+	/// Builds the flag list, then the head-icon list. It then reselects the stored flag, falling
 	/// back to the first entry of flags when none is stored. This needs flags to be non-empty.
 	/// </summary>
 	private void LoadFlagData(List<int> container)
@@ -774,6 +775,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 			{
 				ClientService.Instance.ServerService.RandomVirtualHead();
 				havaInvaildIndex = true;
+				break;
 			}
 		}
 		if (!havaInvaildIndex && headIndexContainer.Count != 4)
@@ -801,7 +803,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 			model.Selected = false;
 			model.IsHeadIcon = true;
 			model.SelectCommand = new RelayCommand(() => { OnSelectedFlag(model); });
-			flagItemList.Add(model);
+			virtualHeadList.Add(model);
 		}
 	}
 
@@ -953,22 +955,27 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 			timer = 0;
 			AdRemainTime = "05:00";
 		}
+		else
+		{
+			CurrentAdState = AdState.Invalid;
+		}
 	}
 
 	/// <summary>
 	/// Only acts in Valid. The state drops to None before the ad is shown, so a second tap cannot
-	/// start another ad. While None, VerifyAdReward rebuilds the state from LastRewardTime on the
+	/// start another ad, and stays None until the claim's reply. An ad that does not finish, or a
+	/// refused claim, sets Invalid, so VerifyAdReward rebuilds the state from LastRewardTime on the
 	/// next frame.
 	/// </summary>
 	private void ViewRewardAd()
 	{
 		if (currentAdState != AdState.Valid)
 			return;
-		timer = 0;
-		CurrentAdState = AdState.None;
 		AdvertisementItem adsData = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.Reward);
 		if (!AdvertisementManager.Instance.IsRewardVideoAvailable(adsData.AdSceneID))
 			return;
+		timer = 0;
+		CurrentAdState = AdState.None;
 		AdvertisementManager.Instance.Show(adsData.AdSceneID, adsData.ItemAdsType, (result) =>
 		{
 			if (result == AdsResult.Finished)
@@ -979,6 +986,10 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 				// when the server replies with Success.
 				ClientService.Instance.ServerService.ClaimNormalReward(viewAdReward);
 				ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ViewRewardVideo, 1);
+			}
+			else
+			{
+				CurrentAdState = AdState.Invalid;
 			}
 		});
 	}
@@ -1046,9 +1057,8 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		PlayerRankInfoRecord rankInfoRecord = RewardGetter.Instance.rankInfoRecord;
 		if (rankInfoRecord == null)
 		{
-			// If the total exp passes every level, nextLevelExp stays 0 and the division gives a
-			// non-finite value.
-			ExpProgress = currentLevelExp / nextLevelExp;
+			// If the total exp passes every level, nextLevelExp stays 0: the bar is full.
+			ExpProgress = nextLevelExp > 0 ? currentLevelExp / nextLevelExp : 1f;
 		}
 		else
 		{
@@ -1067,7 +1077,8 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		}
 		else
 		{
-			PlayerName = PlayerCharacter.Instance.GetRandomName();
+			playerName = PlayerCharacter.Instance.GetRandomName();
+			ClientService.Instance.ServerService.SetUsername(playerName);
 		}
 	}
 	/// <summary>
@@ -1174,7 +1185,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	{
 		OpenExitGameAd();
 		ServiceProviderManager.Instance.ExitGame();
-		pressEscapeKey = false;
+		pressEscapeKey = true;
 		MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs();
 		args.resultCallback = (result) =>
 		{
@@ -1186,6 +1197,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 			else
 			{
 				MessageBoxManager.Instance.CloseCurrentMessagebox(true);
+				pressEscapeKey = false;
 			}
 		};
 

@@ -40,9 +40,9 @@ public class SignInViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
     {
         get
         {
-            // Needs currentDayItem, which LoadData leaves null when every day is claimed or today
-            // is outside the loaded week.
-            return VerifyDoubleRewardAdAvaible() && currentDayItem.RewardType == DailyRewardType.Nomal;
+            // LoadData leaves currentDayItem null when every day is claimed or today is outside
+            // the loaded week: there is no day to double then.
+            return currentDayItem != null && VerifyDoubleRewardAdAvaible() && currentDayItem.RewardType == DailyRewardType.Nomal;
         }
     }
     public bool ClaimedAllReward

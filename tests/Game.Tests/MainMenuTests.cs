@@ -84,8 +84,13 @@ namespace Game.Tests
         [Fact]
         public void ANameIsSavedAfterTheAdAndARandomOneComesFromTheNameTable()
         {
+            // A new player's random name needs no ad.
+            AdvertisementManager.Instance.Result = AdsResult.Skipped;
             using (var run = new HostRun())
             {
+                Assert.Contains(SavedPlayer.Username, GameDataSet.Instance.nameDataList);
+                Assert.Equal("MainMenuViewModel.PlayerName: " + SavedPlayer.Username, run.Do("MainMenuViewModel.PlayerName"));
+                AdvertisementManager.Instance.Result = AdsResult.Finished;
                 Kpis kpis = Kpis.Listen();
                 run.Do("MainMenuViewModel.PlayerName = Zed");
                 Assert.Equal("Zed", SavedPlayer.Username);
@@ -111,8 +116,9 @@ namespace Game.Tests
             using (var run = new HostRun())
             {
                 folder = run.Folder;
-                // A new save has no heads: four are drawn.
-                Assert.Equal(4, Menu.FlagItemList.Count(flag => flag.IsHeadIcon));
+                // A new save has no heads: four are drawn, into their own list.
+                Assert.Equal(4, Menu.VirtualHeadList.Count(flag => flag.IsHeadIcon));
+                Assert.DoesNotContain(Menu.FlagItemList, flag => flag.IsHeadIcon);
                 Assert.Equal("ICON_qizi_1", Menu.CurrentFlagIcon);
                 run.Do("MainMenuViewModel.FlagItemList[2].SelectCommand");
                 Assert.Equal("ICON_qizi_3", SavedPlayer.FlagName);
@@ -125,7 +131,7 @@ namespace Game.Tests
                 List<int> heads = SavedPlayer.VirtualHeadIcons.headIconsIndex;
                 Assert.Equal(4, heads.Count);
                 Assert.All(heads, head => Assert.InRange(head, 0, 199));
-                Assert.Equal(heads.Select(head => "VirtualHead_" + head), Menu.FlagItemList.Where(flag => flag.IsHeadIcon).Select(flag => flag.IconName));
+                Assert.Equal(heads.Select(head => "VirtualHead_" + head), Menu.VirtualHeadList.Select(flag => flag.IconName));
                 Assert.Equal("ICON_qizi_3", Menu.CurrentFlagIcon);
             }
         }
@@ -263,6 +269,18 @@ namespace Game.Tests
                 Assert.Equal(2, PlayerCharacter.Instance.SignInDays);
                 Assert.True(SignInViewModel.Instance.SignInItemList.ElementAt(1).IsClaimed);
                 Assert.Equal("SignInViewModel.CanGetAward: False", run.Do("SignInViewModel.CanGetAward"));
+            }
+
+            // Every day claimed: no day is loaded, so none can be doubled.
+            EditSave(folder, save =>
+            {
+                save["player"]["SignInDays"] = 7;
+                save["player"]["LastSignInTime"] = DateTime.Now.AddDays(-1);
+            });
+            using (var run = new HostRun(folder))
+            {
+                Assert.Equal("SignInViewModel.ClaimedAllReward: True", run.Do("SignInViewModel.ClaimedAllReward"));
+                Assert.Equal("SignInViewModel.DoubleRewardAdAvaible: False", run.Do("SignInViewModel.DoubleRewardAdAvaible"));
             }
         }
 
