@@ -99,11 +99,12 @@ public class AdsorbedItem : MonoBehaviour, IAdsorbed
         {
             base.OnUpdate();
 
-            // Leaves the hint state once the duration has passed; the rest of this frame still
-            // runs after the change.
+            // Leaves the hint state once the duration has passed, keeping the rotation OnExit
+            // restored.
             if (timer > owner.cantAdsorbeDuration)
             {
                 hsm.ChangeState("NomalState", true);
+                return;
             }
 
             timer += Time.unscaledDeltaTime;
@@ -137,9 +138,8 @@ public class AdsorbedItem : MonoBehaviour, IAdsorbed
         {
             base.OnEnter();
             timer = 0;
-            // Stored as current height plus offset, and later scaled by the y curve and added to
-            // the starting height.
-            yAxisDelta = owner.transform.position.y + owner.adsorbeYOffset;
+            // The offset, later scaled by the y curve and added to the starting height.
+            yAxisDelta = owner.adsorbeYOffset;
             preYAxis = owner.transform.position.y;
             prePosation = owner.transform.position;
         }

@@ -397,9 +397,9 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         {
             this.target = null;
         }
-        else if (this.farTarget == this.target)
+        else if (current == this.farTarget)
         {
-            this.target = null;
+            this.farTarget = null;
         }
     }
 

@@ -389,19 +389,16 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
 
         AdvertisementItem levelFailAD = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.LevelFail);
 
-        // When a level-fail ad is available, the result menu opens only if that ad finishes. Any
-        // other result leaves the menu closed.
+        // When a level-fail ad is available, the result menu opens once that ad ends, however it
+        // ends.
         if (AdvertisementManager.Instance.IsRewardVideoAvailable(levelFailAD.AdSceneID))
         {
             AdvertisementManager.Instance.Show(levelFailAD.AdSceneID, levelFailAD.ItemAdsType, result =>
             {
-                if (result == AdsResult.Finished)
-                {
-                    MessageBoxManager.Instance.Open(
-                        "RoyaleStatisticMenu",
-                        ScreenPanelsContainer.DummyMsgBoxArgs
-                    );
-                }
+                MessageBoxManager.Instance.Open(
+                    "RoyaleStatisticMenu",
+                    ScreenPanelsContainer.DummyMsgBoxArgs
+                );
             });
         }
         else

@@ -30,8 +30,8 @@ public class GameMenuViewModel : BindableMonoBehaviour
     private StringBuilder timerBuilder = new StringBuilder();
 
     /// <summary>
-    /// Escape is only acted on while this is false; GameExit and OnGameExitComplete both reset it
-    /// to false.
+    /// Escape is only acted on while this is false; GameExit sets it while its box is open, and the
+    /// box's No and OnGameExitComplete reset it to false.
     /// </summary>
     private bool pressEscapeKey = false;
 
@@ -229,7 +229,7 @@ public class GameMenuViewModel : BindableMonoBehaviour
     {
         OpenExitGameAd();
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
+        pressEscapeKey = true;
         MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs();
         args.resultCallback = (result) => {
             if (result == MessageBoxResult.Yes)                    
@@ -242,6 +242,7 @@ public class GameMenuViewModel : BindableMonoBehaviour
                 MessageBoxManager.Instance.CloseCurrentMessagebox(true);
                 Time.timeScale = 1;
                 uiCamera.SetActive(true);
+                pressEscapeKey = false;
             }
         };
 	
@@ -422,8 +423,8 @@ public class GameMenuViewModel : BindableMonoBehaviour
     }
 
     /// <summary>
-    /// When a reward video for the level-fail slot is available, the results open only after it
-    /// succeeds; a failed or skipped ad leaves them closed.
+    /// When a reward video for the level-fail slot is available, the results open once it ends,
+    /// however it ends.
     /// </summary>
     public void ShowSettlementMenu()
     {
@@ -432,10 +433,7 @@ public class GameMenuViewModel : BindableMonoBehaviour
         if(AdvertisementManager.Instance.IsRewardVideoAvailable(advertisementItem.AdSceneID))
 		{
 			AdvertisementManager.Instance.Show(advertisementItem.AdSceneID, advertisementItem.ItemAdsType, (result) => {
-				if(result == AdsResult.Succeeded)
-				{
-					ShowSettlementMenuAction();
-				}
+				ShowSettlementMenuAction();
 			});
         }
         else

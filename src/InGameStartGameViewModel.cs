@@ -121,8 +121,9 @@ public class InGameStartGameViewModel : BindableMonoBehaviour
             case LevelMode.Normal:startGameType = GameType.NomalGame; break;
             case LevelMode.Solo:startGameType = GameType.SoloGame; break;
         }
-        // Each rematch starts with no power-up selected.
+        // Each rematch starts with no power-up selected and asks for the ad again.
         SelectedPowerUp = PowerUpType.Nomal;
+        PowerUpAdHide = false;
         MessageBoxManager.Instance.CloseCurrentMessagebox(true);
         // The power-up picker is skipped entirely when no reward video is available.
         if (VerifyPowerUpAdAvalible())

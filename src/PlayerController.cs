@@ -527,9 +527,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         }
 
         if (this.currentLevel == 10) {
-            if (currentLevel != this.currentLevel) {
-                // The objective is reported only on the call that reaches level 10, not on later
-                // gains.
+            if (isPlayer && currentLevel != this.currentLevel) {
+                // The objective is reported only on the call that takes the player's hole to level
+                // 10, not on later gains nor for a robot's.
                 ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ClassicModeMaxLevel, 1);
             }
 
@@ -692,8 +692,6 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
             }
 
             Handheld.Vibrate();
-
-            gulpEnemyCount++;
         }
 
         //显示图标
@@ -734,6 +732,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
 
         //新增废墟统计
         GameMenuViewModel.Instance.AddEatCount();
+        gulpEnemyCount++;
 
         //音效
         GameAudioManager.Instance.PlaySingleAudio("MonsterBorn1");

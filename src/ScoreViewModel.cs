@@ -199,6 +199,7 @@ public class ScoreViewModel : BindableMonoBehaviour
         if (result == SettlementResult.InvalidID)
         {
             Debug.Log("id");
+            ShowExitButton = true;
         }
         if (result == SettlementResult.Faild)
         {

@@ -186,9 +186,10 @@ namespace Game.Tests
             {
                 BattleRoyaleRobot robot = Holes<BattleRoyaleRobot>()[0];
                 Grow(robot, 1);
+                AdvertisementManager.Instance.Result = AdsResult.Skipped; // the level-fail ad too: the box opens all the same
                 Swallow(run, robot, Player);
+                Assert.Equal(new[] { "RoyaleStatisticMenu" }, Boxes());
 
-                AdvertisementManager.Instance.Result = AdsResult.Skipped;
                 run.Do("BattleRoyaleViewModel.DoubleReward");
                 Assert.Equal(30, Saved.Gold);
                 AdvertisementManager.Instance.Result = AdsResult.Finished;
@@ -281,6 +282,12 @@ namespace Game.Tests
                 Assert.Equal(5, kpis.Posted.Count(k => k == KPIType.ClassicModeCombo));
                 Assert.Equal(1, kpis.Posted.Count(k => k == KPIType.ClassicModeFiveCombo));
                 Assert.DoesNotContain(KPIType.BattleModeCombo, kpis.Posted);
+
+                // Level 10, reached by the player on its meals, is its objective and not a robot's.
+                Assert.Equal(10, Player.GetItemLevel());
+                Grow(Holes<BaseRobot>()[5], 9);
+                run.Do("frames 1");
+                Assert.Equal(1, kpis.Posted.Count(k => k == KPIType.ClassicModeMaxLevel));
             }
         }
 

@@ -174,6 +174,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARobotWhoseFarItemIsEatenByAnotherHeadsForANewOne()
+        {
+            using (HostRun run = Round())
+            {
+                // At level 9 no item is in a robot's close range: its close item eaten by another
+                // hole, it heads for the furthest item.
+                BaseRobot robot = Robots[0];
+                for (int i = 0; i < 8; i++)
+                    robot.ExpUp(100000);
+                LevelItemManager.Instance.elementContainer.First(i => i.lockedOwner == robot && i.holeLocked).Kill();
+                run.Do("frames 1");
+                ItemInfo far = LevelItemManager.Instance.elementContainer.Where(i => i.lockedOwner == robot && !i.isDead)
+                    .OrderBy(i => (i.transform.position - robot.transform.position).sqrMagnitude).Last();
+                far.Kill();
+                robot.transform.position = far.transform.position;
+                run.Do("frames 15");
+                Assert.True((robot.transform.position - far.transform.position).magnitude > 2);
+            }
+        }
+
+        [Fact]
         public void ABiggerHoleSwallowsASmallerOneWithTheKillFeedAndComboAndTheVictimRevives()
         {
             PlayerPowerUpController.Instance.AddPowerUp(PowerUpType.ScaleUp); // level 3, as the menu hands it over
@@ -256,6 +277,7 @@ namespace Game.Tests
                 Assert.Equal(leader, LevelItemManager.Instance.topMedal.GetComponentInParent<PlayerController>().playerName);
 
                 long exp = PlayerCharacter.Instance.TotalExp, gold = PlayerCharacter.Instance.Gold;
+                AdvertisementManager.Instance.Result = AdsResult.Skipped; // the level-fail ad too: the box opens all the same
                 run.Do("seconds 6");
                 Assert.StartsWith("GameSettlementMenu:", run.Do("box"));
                 rank = score.PlayerRank;
@@ -265,7 +287,6 @@ namespace Game.Tests
                 Assert.Equal(exp + reward.ExperienceReward, PlayerCharacter.Instance.TotalExp);
                 Assert.Equal(gold + reward.CurrencyReward, PlayerCharacter.Instance.Gold);
 
-                AdvertisementManager.Instance.Result = AdsResult.Skipped;
                 run.Do("ScoreViewModel.DoubleReward");
                 Assert.Equal(gold + reward.CurrencyReward, PlayerCharacter.Instance.Gold);
                 AdvertisementManager.Instance.Result = AdsResult.Finished;
