@@ -223,7 +223,7 @@ public class BattleRoyaleRobot : BaseRobot
 				float maxDistance = Mathf.Lerp(500f, 5000000f, weight);
 
 				//查找最近的洞
-				targetHole = FindClosestHole(UnityEngine.Random.Range(0f, 1f) > weight, UnityEngine.Random.Range(minDistance, maxDistance));
+				targetHole = FindClosestHole(UnityEngine.Random.Range(0f, 1f) < weight, UnityEngine.Random.Range(minDistance, maxDistance));
 
 				//如果目标洞是player
 				if (targetHole != null && targetHole.isPlayer)

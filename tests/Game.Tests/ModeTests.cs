@@ -66,13 +66,16 @@ namespace Game.Tests
             using (HostRun run = Enter("EnterBattleGame"))
             {
                 float weight = BattleRoyaleViewModel.Instance.GetCurrentAttackWeight();
-                // A robot of level 2, and the player standing still 11 units off the robot's ways to the items
-                // next to it: the robot reaches the player only by hunting it.
+                // A robot of level 2, and the player kept 11 units off the robot's ways to the items until a
+                // robot hunts it: the robot reaches the player only by hunting it.
                 BattleRoyaleRobot robot = Holes<BattleRoyaleRobot>()[0];
                 Grow(robot, 1);
-                Player.transform.position = robot.transform.position + new Vector3(7, 0, 9);
                 for (int i = 0; i < 600 && !Player.IsDead; i++)
+                {
+                    if (BattleRoyaleRobot.nbTargetPlayer == 0)
+                        Player.transform.position = robot.transform.position + new Vector3(7, 0, 9);
                     run.Do("frames 1");
+                }
 
                 Assert.Contains(">" + robot.playerName + "<", run.Do("BattleRoyaleViewModel.KillInfo"));
                 Assert.All(ScoreViewModel.Instance.PlayersItemList.Where(x => !x.IsPlayer), x => Assert.True(x.Score > 0));
