@@ -201,17 +201,19 @@ public class AchivementViewModel : BindableMonoBehaviour
                     frameName = "HeadLabel";
                     data = GameDataSet.Instance.GetHeadLabelData(currentModel.NestData.Reward.ItemID);
                 }
-                MessageBoxManager.MessageBoxArgs headLabel = new MessageBoxManager.MessageBoxArgs();
-                // Reached with data still null when the reward type is neither Avatar nor
-                // HeadLabel.
-                headLabel.iconObjectName = data.ModelName;
-                headLabel.iconName = data.ItemName;
-                headLabel.frameBgName = frameName;
-                headLabel.resultCallback = OnMessageBoxCallback;
-                // Both currency and item rewards use the same popup; only the frame background
-                // name differs.
-                MessageBoxManager.MessageBoxArgs args = headLabel;
-                MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
+                // A reward that is neither an avatar nor a head label has no icon, and no popup.
+                if (data != null)
+                {
+                    MessageBoxManager.MessageBoxArgs headLabel = new MessageBoxManager.MessageBoxArgs();
+                    headLabel.iconObjectName = data.ModelName;
+                    headLabel.iconName = data.ItemName;
+                    headLabel.frameBgName = frameName;
+                    headLabel.resultCallback = OnMessageBoxCallback;
+                    // Both currency and item rewards use the same popup; only the frame background
+                    // name differs.
+                    MessageBoxManager.MessageBoxArgs args = headLabel;
+                    MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
+                }
             }
 
             currentModel = null;

@@ -421,8 +421,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     }
 
     /// <summary>
-    /// Only Add actions matter. A new time-limited entry whose RefID is not a skin stops the loop,
-    /// and the entries after it in the same event are not handled.
+    /// Only Add actions matter. A new time-limited entry whose RefID is not a skin is skipped.
     /// </summary>
     private void TermlyItems_CollectionChanged(object arg1, NotifyCollectionChangedEventArgs arg)
     {
@@ -434,7 +433,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
             var kp = (KeyValuePair<string, TermlyItem>)item;
             if (!avatarContainer.ContainsKey(kp.Value.RefID))
             {
-                return;
+                continue;
             }
 
             avatarContainer[kp.Value.RefID].UpdateTermlyMessage(kp.Value);
@@ -502,8 +501,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     }
 
     /// <summary>
-    /// Server reply to an unlock request. The skin is selected on the server before the reply is
-    /// checked, so this happens even when result is not Success.
+    /// Server reply to an unlock request. Only a successful unlock selects the skin on the server.
     /// </summary>
     private void Instance_ReplyUnlockItemsEvent(InventoryResult result, string itemID, ItemType itemType)
     {
@@ -511,7 +509,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
         {
             case ItemType.Avatar:          
 
-                if (PlayerCharacter.Instance.CurrentAvatar != itemID)
+                if (result == InventoryResult.Success && PlayerCharacter.Instance.CurrentAvatar != itemID)
                     ClientService.Instance.ServerService.SelectPlayerAvatar(itemID);
 
                 ReplyAvatarUnlock(result, itemID, itemType);

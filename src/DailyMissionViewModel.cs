@@ -175,8 +175,8 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 			}
 			else
 			{
-				// Only Avatar and HeadLabel rewards set data; any other non-currency type leaves
-				// it null when args are built.
+				// Only Avatar and HeadLabel rewards set data; any other non-currency type has no
+				// icon, and no popup.
 				AvatarData data = null;
 				string frameBgName = string.Empty;
 				if (currentModel.NestData.Reward.ItemType == ItemType.Avatar)
@@ -190,14 +190,17 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 					data = GameDataSet.Instance.GetHeadLabelData(currentModel.NestData.Reward.ItemID);
 				}
 
-				MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs () {
-					iconObjectName = data.ModelName, 
-					iconName = data.ItemName,
-					frameBgName = frameBgName,
-					resultCallback = OnMessageBoxCallback
-				};
+				if (data != null)
+				{
+					MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs () {
+						iconObjectName = data.ModelName, 
+						iconName = data.ItemName,
+						frameBgName = frameBgName,
+						resultCallback = OnMessageBoxCallback
+					};
 
-				MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
+					MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
+				}
 
 				// Cleared only on this branch; the currency branch keeps currentModel set.
 				currentModel = null;

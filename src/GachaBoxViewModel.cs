@@ -212,7 +212,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 				MessageBoxManager.Instance.Open("MissionRewardMessageBox", mbArgs);
 				
 				// 发送领取奖励协议
-				ClientService.Instance.ServerService.ClaimReward(string.Empty, ItemType.Currency, 60);
+				ClientService.Instance.ServerService.ClaimReward(string.Empty, ItemType.Currency, gachaData.Reward.Amount);
 				if (adData.ItemAdsType == AdsType.RewardedVideo)
 				{
 					ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ViewRewardVideo, 1);
@@ -412,9 +412,8 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 		private void UpdateRotate()
 		{
 			rotateTimer.Update();
-			if(rotateTimer.IsEnd)
+			if(rotateTimer.IsEnd && !speedDown)
 			{
-				speedDown = true;
 				float curZAngle = owner.rotateGameObject.transform.rotation.eulerAngles.z;
 				float targetZAngle = targetAngle.z;
 
@@ -422,11 +421,14 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 				{
 					curZAngle += 360;
 				}
-				float diff = Mathf.Abs(owner.rotateGameObject.transform.rotation.eulerAngles.z - targetAngle.z);
+				// The angle still to turn, the wheel turning towards smaller angles.
+				float diff = curZAngle - targetZAngle;
 				if(diff < 0)
 				{
 					diff += 360;
 				}
+				// Slows down over at least half a turn, so the wheel does not pass the target.
+				speedDown = diff >= 180f;
 				totalAngle = diff;
 			}
 
@@ -444,7 +446,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 				{
 					curZAngle += 360;
 				}
-				float diff = Mathf.Abs(owner.rotateGameObject.transform.rotation.eulerAngles.z - targetAngle.z);
+				float diff = curZAngle - targetZAngle;
 				if(diff < 0)
 				{
 					diff += 360;

@@ -103,6 +103,10 @@ namespace Game.Tests
                 run.Do("frames 1");
                 Assert.True(Avatars.CurrentAvatarItem.IsUnlcok);
                 Assert.Equal("Avatar3", Player.CurrentAvatar);
+                // A failed unlock (Avatar2 is already bought) selects nothing.
+                ClientService.Instance.ServerService.UnlockItems("Avatar2", ItemType.Avatar, 100);
+                run.Do("frames 2");
+                Assert.Equal("Avatar3", Player.CurrentAvatar);
 
                 run.Do("AvatarViewModel.ExitAvatarPanel");
                 Assert.Equal(new[] { "Avatar1", "Avatar2", "Avatar3" }, Shown(Avatars.AvatarList));
@@ -199,6 +203,22 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Frames until the gacha wheel has stopped and its box shows: the wheel's fastest and last turn in a frame, and its angle then.</summary>
+        static float[] Spin(HostRun run)
+        {
+            var wheel = View<GachaBoxViewModel>().rotateGameObject.transform;
+            float angle = wheel.rotation.eulerAngles.z, fastest = 0, turn = 0;
+            for (int frame = 0; frame < 300 && TopBox == "SignInMenu"; frame++)
+            {
+                run.Do("frames 1");
+                float next = wheel.rotation.eulerAngles.z;
+                if (next != angle)
+                    fastest = Math.Max(fastest, turn = (angle - next + 360) % 360);
+                angle = next;
+            }
+            return new[] { fastest, turn, angle };
+        }
+
         [Fact]
         public void TheGachaWheelSpinsThenPaysAndShowsTheDrawFreeTwiceADayThenFor30Gold()
         {
@@ -210,14 +230,18 @@ namespace Game.Tests
                 Assert.EndsWith("cannot execute", run.Do("GachaBoxViewModel.BackCommand"));
                 Assert.EndsWith("cannot execute", run.Do("GachaBoxViewModel.OpenGachaBoxCommand"));
                 Assert.Equal("SignInMenu", TopBox);
-                run.Do("seconds 10");
+                // The wheel turns at most 500 degrees a second and slows down to a stop on the drawn
+                // category: gold lies in 0-90 and 180-270 degrees.
+                float[] stop = Spin(run);
+                Assert.True(stop[0] < 16.7 && stop[1] < 3 && stop[2] % 180 < 90, string.Join(" ", stop));
                 Assert.Equal("MissionRewardMessageBox: 50 Currency", Shows);
                 Assert.Equal(50, Player.Gold);
                 run.Do("box yes");
 
                 UnityEngine.Random.InitState(0);   // draws Label6
                 run.Do("GachaBoxViewModel.OpenGachaBoxCommand");
-                run.Do("seconds 10");
+                stop = Spin(run);
+                Assert.True(stop[0] < 16.7 && stop[1] < 3 && stop[2] % 180 > 90, string.Join(" ", stop));
                 Assert.Equal("MissionRewardMessageBox: Label6 HeadLabel", Shows);
                 Assert.Equal(20, Player.Gold);
                 Assert.True(BagManager.Instance.UnlockItemDictionary.ContainsKey("Label6"));
