@@ -12,7 +12,7 @@ public class GoldManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new GoldManager();
+                _instance = FindObjectOfType<GoldManager>();
             }
 
             return _instance;

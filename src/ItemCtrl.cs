@@ -20,6 +20,8 @@ public class ItemCtrl : MonoBehaviour
     void OnEnable()
     {
         selectBtn = GetComponent<Button>();
+        // Each enable adds the listeners again, so the ones of an earlier enable are removed first.
+        selectBtn.onClick.RemoveListener(OnSelectBtnClick);
         selectBtn.onClick.AddListener(OnSelectBtnClick);
         bgImage = GetComponent<Image>();
         // The object's own name is the PlayerPrefs key for ownership: 1 means unlocked, and a
@@ -43,6 +45,7 @@ public class ItemCtrl : MonoBehaviour
                 
                 if(getSkinbtn.name == "videoBtn")
                 {
+                    getSkinbtn.onClick.RemoveListener(OnSkinBtnVideoClick);
                     getSkinbtn.onClick.AddListener(OnSkinBtnVideoClick);
                 }
                 else
@@ -53,6 +56,7 @@ public class ItemCtrl : MonoBehaviour
                     // integer or int.Parse throws.
                     price = int.Parse(priceStr);
 
+                    getSkinbtn.onClick.RemoveListener(OnSkinBtnGoldClick);
                     getSkinbtn.onClick.AddListener(OnSkinBtnGoldClick);
 
                     // This runs after setCurSkinSelect's 0.1 s pass, so setItemsBG does not

@@ -17,7 +17,7 @@ public class SkinManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new SkinManager();
+                _instance = FindObjectOfType<SkinManager>();
             }
 
             return _instance;
