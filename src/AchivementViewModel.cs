@@ -201,19 +201,17 @@ public class AchivementViewModel : BindableMonoBehaviour
                     frameName = "HeadLabel";
                     data = GameDataSet.Instance.GetHeadLabelData(currentModel.NestData.Reward.ItemID);
                 }
-                // A reward that is neither an avatar nor a head label has no icon, and no popup.
-                if (data != null)
-                {
-                    MessageBoxManager.MessageBoxArgs headLabel = new MessageBoxManager.MessageBoxArgs();
-                    headLabel.iconObjectName = data.ModelName;
-                    headLabel.iconName = data.ItemName;
-                    headLabel.frameBgName = frameName;
-                    headLabel.resultCallback = OnMessageBoxCallback;
-                    // Both currency and item rewards use the same popup; only the frame background
-                    // name differs.
-                    MessageBoxManager.MessageBoxArgs args = headLabel;
-                    MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
-                }
+                MessageBoxManager.MessageBoxArgs headLabel = new MessageBoxManager.MessageBoxArgs();
+                // data stays null when the reward type is neither Avatar nor HeadLabel: the popup
+                // then shows no icon.
+                headLabel.iconObjectName = data?.ModelName;
+                headLabel.iconName = data?.ItemName;
+                headLabel.frameBgName = frameName;
+                headLabel.resultCallback = OnMessageBoxCallback;
+                // Both currency and item rewards use the same popup; only the frame background
+                // name differs.
+                MessageBoxManager.MessageBoxArgs args = headLabel;
+                MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
             }
 
             currentModel = null;

@@ -175,8 +175,8 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 			}
 			else
 			{
-				// Only Avatar and HeadLabel rewards set data; any other non-currency type has no
-				// icon, and no popup.
+				// Only Avatar and HeadLabel rewards set data; any other non-currency type leaves
+				// it null, and the popup shows no icon.
 				AvatarData data = null;
 				string frameBgName = string.Empty;
 				if (currentModel.NestData.Reward.ItemType == ItemType.Avatar)
@@ -190,17 +190,14 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 					data = GameDataSet.Instance.GetHeadLabelData(currentModel.NestData.Reward.ItemID);
 				}
 
-				if (data != null)
-				{
-					MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs () {
-						iconObjectName = data.ModelName, 
-						iconName = data.ItemName,
-						frameBgName = frameBgName,
-						resultCallback = OnMessageBoxCallback
-					};
+				MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs () {
+					iconObjectName = data?.ModelName, 
+					iconName = data?.ItemName,
+					frameBgName = frameBgName,
+					resultCallback = OnMessageBoxCallback
+				};
 
-					MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
-				}
+				MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
 
 				// Cleared only on this branch; the currency branch keeps currentModel set.
 				currentModel = null;
