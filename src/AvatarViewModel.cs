@@ -839,7 +839,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
         {
             if (currentAvatarItem.UnlockType == UnlockType.Virtual)
             {
-                if (PlayerCharacter.Instance.PlayerMsg.FreeTermlyTimes >= 3)
+                if (PlayerCharacter.Instance.PlayerMsg.FreeTermlyTimes >= Config.dailyFreeTermlyAvatarTimes)
                 {
                     return false;
                 }
@@ -891,7 +891,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
                 GachaBoxViewModel.Instance.TestEnterMessageBox();
                 break;
             case UnlockType.Virtual:
-                if (PlayerCharacter.Instance.PlayerMsg.FreeTermlyTimes >= 3)
+                if (PlayerCharacter.Instance.PlayerMsg.FreeTermlyTimes >= Config.dailyFreeTermlyAvatarTimes)
                 {
                     ToastViewModel.Instance.ShowText(GameDataSet.Instance.GetHintText("TermlyMaxTime"), false);
                     return;

@@ -184,8 +184,8 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
             this.SetDirection(b - position);
             // Clamped after the direction is set, so the robot can face outward while held at the
             // edge.
-            b.x = UnityEngine.Mathf.Clamp(b.x, -142f, 142f);
-            b.z = UnityEngine.Mathf.Clamp(b.z, -142f, 142f);
+            b.x = UnityEngine.Mathf.Clamp(b.x, -Edge, Edge);
+            b.z = UnityEngine.Mathf.Clamp(b.z, -Edge, Edge);
             this.transform.position = b;
 
             if (this.changeTargetTimer - Time.time < 0f)

@@ -60,7 +60,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 	{
 		get
 		{
-			return 30;
+			return Config.gachaBoxCost;
 		}
 	}
 
@@ -68,7 +68,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 	{
 		get
 		{
-            return 2 - PlayerCharacter.Instance.PlayerMsg.GachaBoxTimes;
+            return Config.dailyFreeGachaBoxTimes - PlayerCharacter.Instance.PlayerMsg.GachaBoxTimes;
 		}
 	}
 
@@ -183,7 +183,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 		
 		if(RemainFreeTimes < 0)
 		{
-			VirtualGoldCount -= 30L;
+			VirtualGoldCount -= Config.gachaBoxCost;
 		}
 
 		gachaData = GameDataSet.Instance.GetGachaBoxData(gachaBoxID);
@@ -244,13 +244,13 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 			return;
 		}
 
-		if(PlayerCharacter.Instance.PlayerMsg.GachaBoxTimes < 2)
+		if(PlayerCharacter.Instance.PlayerMsg.GachaBoxTimes < Config.dailyFreeGachaBoxTimes)
 		{
 			ClientService.Instance.ServerService.OpenGachaBox();
 		}
 		else
 		{
-			if(PlayerCharacter.Instance.Gold < 30L)
+			if(PlayerCharacter.Instance.Gold < Config.gachaBoxCost)
 			{
 				ToastViewModel.Instance.ShowText(GameDataSet.Instance.GetHintText("NotEnoughGold"), false);
 				return;

@@ -568,7 +568,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 		{
 			// Re-set every frame so that this check and DoTimeTick both compare against the same
 			// 5-minute span.
-			rewardGotSpan = new TimeSpan(0, 5, 0);
+			rewardGotSpan = new TimeSpan(0, Config.NormalRewardSpan, 0);
 			var timeSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.LastRewardTime;
 			if (timeSpan >= rewardGotSpan)
 			{
@@ -778,7 +778,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 				break;
 			}
 		}
-		if (!havaInvaildIndex && headIndexContainer.Count != 4)
+		if (!havaInvaildIndex && headIndexContainer.Count != Config.VirtualHeadCount)
 		{
 			ClientService.Instance.ServerService.RandomVirtualHead();
 			havaInvaildIndex = true;
@@ -814,7 +814,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	/// </summary>
 	private void LoadMainMenuADRewardData()
 	{
-		rewardGotSpan = new TimeSpan(0, 5, 0);
+		rewardGotSpan = new TimeSpan(0, Config.NormalRewardSpan, 0);
 		var timeSpan = TimeUtility.Now() - PlayerCharacter.Instance.PlayerMsg.LastRewardTime;
 		if (timeSpan >= rewardGotSpan)
 		{

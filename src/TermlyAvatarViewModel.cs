@@ -73,7 +73,7 @@ public class TermlyAvatarViewModel : BindableMonoBehaviour
         AdvertisementItem adData = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.Reward);
         FreeAvatarAdState = AdvertisementManager.Instance.IsRewardVideoAvailable(adData.AdSceneID) ? MainMenuViewModel.AdState.Valid : MainMenuViewModel.AdState.Invalid;
         PlayerMessage player = PlayerCharacter.Instance.PlayerMsg;
-        CanClaimTermlyAvatar = player.FreeTermlyTimes < 3 && player.NextFreeTermlyTime <= TimeUtility.Now()
+        CanClaimTermlyAvatar = player.FreeTermlyTimes < Config.dailyFreeTermlyAvatarTimes && player.NextFreeTermlyTime <= TimeUtility.Now()
             && FreeAvatarAdState == MainMenuViewModel.AdState.Valid;
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Gravity.ColorRoad;
 
 /// <summary>
 /// The virtual players' heads: headCount numbered head sprites, and the flags (the official
@@ -16,7 +17,7 @@ public class VirtualHeadController : MonoBehaviour
 
     private static VirtualHeadController instance;
 
-    public int headCount = 200;
+    public int headCount = Config.VirtualHeadContainerCount;
     public string[] flagIcons = new string[0];
     public int randomCount = 10;
 

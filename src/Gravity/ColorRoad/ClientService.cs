@@ -89,95 +89,95 @@ namespace Gravity.ColorRoad {
 		}
 
         /// <summary>
-        /// Binds each numeric message id to its handler. The ids must match the server's ids
-        /// exactly. Each id must fit in a ushort (0 to 65535), and each one appears only once here.
+        /// Binds each ClientServiceMsgType code to its handler. The codes must match the server's
+        /// exactly, and each one appears only once here.
         /// </summary>
         private void RegisterHandlers() {
-			RegisterHandler(12565,
+			RegisterHandler((ushort)ClientServiceMsgType.NotifyError,
 				new NetworkMessageDelegate(NotifyError));
 
-			RegisterHandler(39017,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyCreateAccount,
 				new NetworkMessageDelegate(ReplyCreateAccount));
 
-			RegisterHandler(60295,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyLogin,
 				new NetworkMessageDelegate(ReplyLogin));
 
-			RegisterHandler(46145,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyLogout,
 				new NetworkMessageDelegate(ReplyLogout));
 
-			RegisterHandler(38905,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySetUsername,
 				new NetworkMessageDelegate(ReplySetUsername));
 
-			RegisterHandler(17426,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySetUserIcon,
 				new NetworkMessageDelegate(ReplySetUserIcon));
 
-			RegisterHandler(10033,
+			RegisterHandler((ushort)ClientServiceMsgType.PushPlayerData,
 				new NetworkMessageDelegate(PushPlayerData));
 
-			RegisterHandler(65508,
+			RegisterHandler((ushort)ClientServiceMsgType.PushInventoryData,
 				new NetworkMessageDelegate(PushInventoryData));
 
-			RegisterHandler(27345,
+			RegisterHandler((ushort)ClientServiceMsgType.PushStateData,
 				new NetworkMessageDelegate(PushStateData));
 
-			RegisterHandler(14982,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyGameOverSettlement,
 				new NetworkMessageDelegate(ReplyGameOverSettlement));
 
-			RegisterHandler(44173,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyUnlockItems,
 				new NetworkMessageDelegate(ReplyUnlockItems));
 
-			RegisterHandler(31116,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySelectPlayerAvatar,
 				new NetworkMessageDelegate(ReplySelectPlayerAvatar));
 
-			RegisterHandler(26179,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimNormalReward,
 				new NetworkMessageDelegate(ReplyClaimNormalReward));
 
-			RegisterHandler(19462,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySetTutorialState,
 				new NetworkMessageDelegate(ReplySetTutorialState));
 
-			RegisterHandler(17161,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyGetTutorialState,
 				new NetworkMessageDelegate(ReplyGetTutorialState));
 
-			RegisterHandler(16462,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySetTutorialFlag,
 				new NetworkMessageDelegate(ReplySetTutorialFlag));
 
-			RegisterHandler(20314,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyGetTutorialFlag,
 				new NetworkMessageDelegate(ReplyGetTutorialFlag));
 
-			RegisterHandler(53863,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyChangePlayerFlag,
 				new NetworkMessageDelegate(ReplyChangePlayerFlag));
 
-			RegisterHandler(17744,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySoloGameOverSettlement,
 				new NetworkMessageDelegate(ReplySoloGameOverSettlement));
 
-			RegisterHandler(34078,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyBattleRoyaleStatistic,
 				new NetworkMessageDelegate(ReplyBattleRoyaleStatistic));
 
-			RegisterHandler(3026,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimDailyReward,
 				new NetworkMessageDelegate(ReplyClaimDailyReward));
 
-			RegisterHandler(318,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimTermlyReward,
 				new NetworkMessageDelegate(ReplyClaimTermlyReward));
 
-			RegisterHandler(63914,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyRefreshTermlyState,
 				new NetworkMessageDelegate(ReplyRefreshTermlyState));
 
-			RegisterHandler(40935,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyRandomVirtualHead,
 				new NetworkMessageDelegate(ReplyRandomVirtualHead));
 
-			RegisterHandler(23685,
+			RegisterHandler((ushort)ClientServiceMsgType.ResetDailyMission,
 				new NetworkMessageDelegate(ResetDailyMission));
 
-			RegisterHandler(24269,
+			RegisterHandler((ushort)ClientServiceMsgType.ClaimFreeTermlyAvatar,
 				new NetworkMessageDelegate(ClaimFreeTermlyAvatar));
 
-			RegisterHandler(13011,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimMissionReward,
 				new NetworkMessageDelegate(ReplyClaimMissionReward));
 
-			RegisterHandler(60751,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplyOpenGachaBox,
 				new NetworkMessageDelegate(ReplyOpenGachaBox));
 
-			RegisterHandler(33769,
+			RegisterHandler((ushort)ClientServiceMsgType.ReplySelectPlayerHeadLabel,
 				new NetworkMessageDelegate(ReplySelectPlayerHeadLabel));
 		}
 
@@ -646,7 +646,7 @@ namespace Gravity.ColorRoad {
 		}
 
 		/// <summary>
-		/// Message ids are ushort, so any id above 65535 will not compile as a literal here.
+		/// Message ids are ushort (0 to 65535).
 		/// </summary>
 		private void RegisterHandler(ushort msgType, NetworkMessageDelegate handler) {
 			handlers.RegisterHandler (msgType, handler);

@@ -43,7 +43,7 @@ namespace Gravity.ColorRoad
 				return;
 			}
 
-			if (player.FreeTermlyTimes >= 3) 
+			if (player.FreeTermlyTimes >= Config.dailyFreeTermlyAvatarTimes) 
 			{
 				clientService.RaiseClaimFreeTermlyAvatarEvent (InventoryResult.MaxCaimedTimes, null);
 				return;
@@ -98,7 +98,7 @@ namespace Gravity.ColorRoad
 		{
 			// Free termly avatars are capped at 3 per day. ResetTermlyAvatarTimes, called from
 			// DailyReset, sets the counter back to 0.
-			if (player.FreeTermlyTimes >= 3) 
+			if (player.FreeTermlyTimes >= Config.dailyFreeTermlyAvatarTimes) 
 			{
 				clientService.RaiseClaimFreeTermlyAvatarEvent (InventoryResult.MaxCaimedTimes, null);
 				return;
@@ -610,18 +610,18 @@ namespace Gravity.ColorRoad
 			}
 			int element_count = player.VirtualHeadIcons.headIconsIndex.Count;
 			// A full set of 4 is returned unchanged without saving.
-			if(element_count == 4)
+			if(element_count == Config.VirtualHeadCount)
 			{
 				clientService.RaiseReplyRandomVirtualHeadEvent (InventoryResult.Success, player.VirtualHeadIcons);
 				return;
 			}
-			else if(element_count > 4)
+			else if(element_count > Config.VirtualHeadCount)
 			{
-				player.VirtualHeadIcons.headIconsIndex.RemoveRange(3, element_count - 4);
+				player.VirtualHeadIcons.headIconsIndex.RemoveRange(3, element_count - Config.VirtualHeadCount);
 			}
 			else
 			{
-				RandomVirtualIndex(4, 200, ref player.VirtualHeadIcons.headIconsIndex);
+				RandomVirtualIndex(Config.VirtualHeadCount, Config.VirtualHeadContainerCount, ref player.VirtualHeadIcons.headIconsIndex);
 			}
 
 			player.VirtualHeadIcons.headIconsIndex.AddRange(virtualIndex);
@@ -1176,7 +1176,7 @@ namespace Gravity.ColorRoad
 
 		public void ClaimNormalReward(int count)
 		{
-			TimeSpan timeGap = new TimeSpan(0, 5, 0);
+			TimeSpan timeGap = new TimeSpan(0, Config.NormalRewardSpan, 0);
 			// Normal rewards are allowed at most once every 5 minutes. A call that is too early is
 			// refused without changing gold.
 			if (TimeUtility.Now () - player.LastRewardTime < timeGap) 
@@ -1898,9 +1898,9 @@ namespace Gravity.ColorRoad
 			int price = 0;
 			// The first two boxes each day cost nothing, and later ones cost 30 gold.
 			// GachaBoxTimes is reset by DailyReset.
-			if (player.GachaBoxTimes >= 2) 
+			if (player.GachaBoxTimes >= Config.dailyFreeGachaBoxTimes) 
 			{
-				price = 30;
+				price = Config.gachaBoxCost;
 			}
 
 			if (!CanAfford (CurrencyType.Gold, price)) 
