@@ -53,9 +53,9 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         // Canvases start hidden and are shown only through ChangeVisibleState.
         base.GetComponentsInChildren<UnityEngine.Canvas>(this.enemyCanvasList);
 
-        foreach (var v in enemyCanvasList)
+        foreach (var enemyCanvas in enemyCanvasList)
         {
-            v.gameObject.SetActive(false);
+            enemyCanvas.gameObject.SetActive(false);
         }
     }
 
@@ -100,7 +100,7 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
 
         blackHolePic.transform.localScale = holeItemData.HoleScale * UnityEngine.Vector3.one;
 
-        ((Component)this.pipe).transform.localScale = blackHolePic.transform.localScale * 0.67f;
+        this.pipe.transform.localScale = blackHolePic.transform.localScale * 0.67f;
 
         holeSize = originalHoleSize * holeItemData.HoleScale;
         holeCollider.radius = holeSize;
@@ -178,15 +178,15 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         }
         else
         {
-            Vector3 b = Vector3.MoveTowards(this.transform.position, this.farTarget.position, Time.deltaTime * this.moveSpeed);
+            Vector3 nextPosition = Vector3.MoveTowards(this.transform.position, this.farTarget.position, Time.deltaTime * this.moveSpeed);
             Vector3 position = this.transform.position;
-            b.y = position.y;
-            this.SetDirection(b - position);
+            nextPosition.y = position.y;
+            this.SetDirection(nextPosition - position);
             // Clamped after the direction is set, so the robot can face outward while held at the
             // edge.
-            b.x = UnityEngine.Mathf.Clamp(b.x, -Edge, Edge);
-            b.z = UnityEngine.Mathf.Clamp(b.z, -Edge, Edge);
-            this.transform.position = b;
+            nextPosition.x = UnityEngine.Mathf.Clamp(nextPosition.x, -Edge, Edge);
+            nextPosition.z = UnityEngine.Mathf.Clamp(nextPosition.z, -Edge, Edge);
+            this.transform.position = nextPosition;
 
             if (this.changeTargetTimer - Time.time < 0f)
             {
@@ -198,31 +198,30 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     protected Transform FindFurthestTarget()
     {
         List<ItemInfo> elementContainer = LevelItemManager.Instance.elementContainer;
-        ItemInfo itemInfo = null;
-        float num = float.MinValue;
+        ItemInfo furthestItem = null;
+        float maxSqrDistance = float.MinValue;
         int count = elementContainer.Count;
         Vector3 position = this.transform.position;
         for (int i = 0; i < count; i++)
         {
-            ItemInfo itemInfo2 = elementContainer[i];
-            if (!itemInfo2.isDead)
+            ItemInfo item = elementContainer[i];
+            if (!item.isDead)
             {
-                if (itemInfo2.unlocked)
+                if (item.unlocked)
                 {
-                    if (!itemInfo2.holeLocked)
+                    if (!item.holeLocked)
                     {
-                        if (itemInfo2.robotRequireSize <= currentLevel)
+                        if (item.robotRequireSize <= currentLevel)
                         {
-                            Transform transform = itemInfo2.transform;
-                            Vector3 position2 = transform.position;
+                            Vector3 itemPosition = item.transform.position;
                             // Skips items more than 2 units above the robot.
-                            if (position2.y - this.transform.position.y <= 2f)
+                            if (itemPosition.y - this.transform.position.y <= 2f)
                             {
-                                float sqrMagnitude = (position2 - position).sqrMagnitude;
-                                if (sqrMagnitude > num)
+                                float sqrMagnitude = (itemPosition - position).sqrMagnitude;
+                                if (sqrMagnitude > maxSqrDistance)
                                 {
-                                    itemInfo = itemInfo2;
-                                    num = sqrMagnitude;
+                                    furthestItem = item;
+                                    maxSqrDistance = sqrMagnitude;
                                 }
                             }
                         }
@@ -230,10 +229,10 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
                 }
             }
         }
-        if (itemInfo != null)
+        if (furthestItem != null)
         {
-            itemInfo.lockedOwner = this;
-            return itemInfo.transform;
+            furthestItem.lockedOwner = this;
+            return furthestItem.transform;
         }
         return null;
     }
@@ -241,33 +240,32 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     protected virtual Transform FindClosestTarget()
     {
         List<ItemInfo> elementContainer = LevelItemManager.Instance.elementContainer;
-        ItemInfo itemInfo = null;
+        ItemInfo closestItem = null;
         // Starts at float.MaxValue so the first eligible item is always taken.
-        float num = 3.40282347E+38f;
+        float minSqrDistance = float.MaxValue;
         int count = elementContainer.Count;
         Vector3 position = this.transform.position;
         for (int i = 0; i < count; i++)
         {
-            ItemInfo itemInfo2 = elementContainer[i];
-            if (!itemInfo2.isDead)
+            ItemInfo item = elementContainer[i];
+            if (!item.isDead)
             {
-                if (itemInfo2.unlocked)
+                if (item.unlocked)
                 {
-                    if (!itemInfo2.holeLocked)
+                    if (!item.holeLocked)
                     {
-                        long robotRequireSize = itemInfo2.robotRequireSize;
-                        if (robotRequireSize <= (long)currentLevel)
+                        int robotRequireSize = item.robotRequireSize;
+                        if (robotRequireSize <= currentLevel)
                         {
                             // Only items from three levels below up to the current level count; at
                             // level 5 that means required sizes 2 to 5.
-                            if (robotRequireSize >= (long)(currentLevel - 3))
+                            if (robotRequireSize >= currentLevel - 3)
                             {
-                                Transform transform = itemInfo2.transform;
-                                float sqrMagnitude = (transform.position - position).sqrMagnitude;
-                                if (sqrMagnitude <= num)
+                                float sqrMagnitude = (item.transform.position - position).sqrMagnitude;
+                                if (sqrMagnitude <= minSqrDistance)
                                 {
-                                    itemInfo = itemInfo2;
-                                    num = sqrMagnitude;
+                                    closestItem = item;
+                                    minSqrDistance = sqrMagnitude;
                                     // Any item closer than 5 units ends the search early, so it is
                                     // the first such item, not the nearest.
                                     if (sqrMagnitude < 25f)
@@ -281,14 +279,14 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
                 }
             }
         }
-        if (itemInfo != null)
+        if (closestItem != null)
         {
-            this.closeEatableTarget = itemInfo;
+            this.closeEatableTarget = closestItem;
             // Locking claims the item so others skip it through holeLocked until
             // ReleaseCloseTarget unlocks it.
             this.closeEatableTarget.LockTarget(true);
-            itemInfo.lockedOwner = this;
-            return itemInfo.transform;
+            closestItem.lockedOwner = this;
+            return closestItem.transform;
         }
         return null;
     }
@@ -307,34 +305,34 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     protected bool AreHoleAround()
     {
         List<PlayerController> holesContainer = LevelItemManager.Instance.holesContainer;
-        PlayerController playerController = null;
-        float num = 3.40282347E+38f;
+        PlayerController closestThreat = null;
+        float closestSqrDistance = float.MaxValue;
         // Threat radius scales with hole size; with holeCloseDistance 5 and holeSize 2 that is 10
         // units, compared in squared form.
-        float num2 = this.holeCloseDistance * this.holeCloseDistance * this.holeSize * this.holeSize;
-        foreach (PlayerController playerController2 in holesContainer)
+        float threatSqrRadius = this.holeCloseDistance * this.holeCloseDistance * this.holeSize * this.holeSize;
+        foreach (PlayerController hole in holesContainer)
         {
-            if (!(playerController2 == null))
+            if (!(hole == null))
             {
-                if (!(playerController2 == this))
+                if (!(hole == this))
                 {
                     // Only holes of higher level count as threats.
-                    if (playerController2.GetItemLevel() > this.currentLevel)
+                    if (hole.GetItemLevel() > this.currentLevel)
                     {
-                        float sqrMagnitude = (playerController2.transform.position - this.transform.position).sqrMagnitude;
-                        if (sqrMagnitude <= num2)
+                        float sqrMagnitude = (hole.transform.position - this.transform.position).sqrMagnitude;
+                        if (sqrMagnitude <= threatSqrRadius)
                         {
-                            if (sqrMagnitude <= num)
+                            if (sqrMagnitude <= closestSqrDistance)
                             {
-                                playerController = playerController2;
-                                num = sqrMagnitude;
+                                closestThreat = hole;
+                                closestSqrDistance = sqrMagnitude;
                             }
                         }
                     }
                 }
             }
         }
-        return playerController != null;
+        return closestThreat != null;
 
 
     }
@@ -370,10 +368,10 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
 
     public void InstantiateBlackHoleAvatar(string assetName)
     {
-        UnityEngine.GameObject gameObject = UnityEngine.Resources.Load<UnityEngine.GameObject>("BlackHoles/BlackHole/" + assetName);
+        UnityEngine.GameObject prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>("BlackHoles/BlackHole/" + assetName);
 
 
-        UnityEngine.GameObject avatar = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(gameObject);
+        UnityEngine.GameObject avatar = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(prefab);
 
         avatar.transform.SetParent(this.avatarObj.transform);
 
@@ -409,14 +407,14 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
             && position.z > -Edge && position.z < Edge;
     }
 
-    public void ChangeVisibleState(bool flag)
+    public void ChangeVisibleState(bool visible)
     {
-        if (this.inScreenFlag != flag)
+        if (this.inScreenFlag != visible)
         {
-            this.inScreenFlag = flag;
-            foreach (var v in enemyCanvasList)
+            this.inScreenFlag = visible;
+            foreach (var enemyCanvas in enemyCanvasList)
             {
-                v.gameObject.SetActive(flag);
+                enemyCanvas.gameObject.SetActive(visible);
             }
         }
     }

@@ -6,5 +6,5 @@ public interface IEatableTarget
     /// <summary>
     /// Claims the target (true) or releases it (false), so other robots skip it meanwhile.
     /// </summary>
-    void LockTarget(bool flag);
+    void LockTarget(bool locked);
 }

@@ -7,5 +7,5 @@ public interface IPositionMonitorTarget
 {
     Vector3 TargetPosition { get; }
 
-    void ChangeVisibleState(bool flag);
+    void ChangeVisibleState(bool visible);
 }

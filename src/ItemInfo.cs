@@ -45,9 +45,9 @@ public class ItemInfo : MonoBehaviour, IEatableTarget, IItemsDataInfo
         return rewardExp;
     }
 
-    public void LockTarget(bool flag)
+    public void LockTarget(bool locked)
     {
-        holeLocked = flag;
+        holeLocked = locked;
     }
 
     public virtual void Kill()

@@ -464,9 +464,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         return currentLevel;
     }  
 
-    public void LockTarget(bool flag)
+    public void LockTarget(bool locked)
     {
-        holeLocked = flag;
+        holeLocked = locked;
     }
 
     public bool CanLock()

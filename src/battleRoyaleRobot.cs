@@ -219,11 +219,11 @@ public class BattleRoyaleRobot : BaseRobot
 				// Both ranges are squared distances compared against sqrMagnitude. At weight 0 the
 				// cap is 200 to 500 (about 14 to 22 units). At weight 1 it is 20000 to 5000000,
 				// which covers almost the whole map.
-				float minDistance = Mathf.Lerp(200, 20000f, weight);
-				float maxDistance = Mathf.Lerp(500f, 5000000f, weight);
+				float minSqrDistance = Mathf.Lerp(200, 20000f, weight);
+				float maxSqrDistance = Mathf.Lerp(500f, 5000000f, weight);
 
 				//查找最近的洞
-				targetHole = FindClosestHole(UnityEngine.Random.Range(0f, 1f) < weight, UnityEngine.Random.Range(minDistance, maxDistance));
+				targetHole = FindClosestHole(UnityEngine.Random.Range(0f, 1f) < weight, UnityEngine.Random.Range(minSqrDistance, maxSqrDistance));
 
 				//如果目标洞是player
 				if (targetHole != null && targetHole.isPlayer)
