@@ -117,10 +117,10 @@ public class BlackHoleCreater : MonoBehaviour
 
         this.validAvatarContainer = new List<string>();
         this.randomAvatarContainer = new List<string>();
-        foreach (var avatari in GameDataSet.Instance.avatarDataDictionary)
+        foreach (var pair in GameDataSet.Instance.avatarDataDictionary)
         {
-            validAvatarContainer.Add(avatari.Value.InGameAssetName);
-            randomAvatarContainer.Add(avatari.Value.InGameAssetName);
+            validAvatarContainer.Add(pair.Value.InGameAssetName);
+            randomAvatarContainer.Add(pair.Value.InGameAssetName);
         }
 
         // The player takes a spawn point first, so enemies never share the player's spot.
@@ -188,13 +188,11 @@ public class BlackHoleCreater : MonoBehaviour
         for (int i = 0; i < enemyCount; i++)
         {
             var enemyName = GetRandomName();
-            var headIcon = null as string;
-            var verify = false;
 
             // The head icon and the flag check use the same index into the virtual head list, so
             // they always match.
-            headIcon = GetRandomHeadIcon(i);
-            verify = VerifyIconIsFlagHead(i);
+            var headIcon = GetRandomHeadIcon(i);
+            var isFlagHead = VerifyIconIsFlagHead(i);
 
             float random = UnityEngine.Random.Range(0f, 1f);
 
@@ -203,9 +201,9 @@ public class BlackHoleCreater : MonoBehaviour
             var prefab = this.enemyPrefabs.Find(x => { return random <= x.propability; }).prefab;
 
 
-            CreateEnemyBlackHole(GetRandomIndex(), prefab, enemyName, GetRandomHeadLabelName(), headIcon, verify);
+            CreateEnemyBlackHole(GetRandomIndex(), prefab, enemyName, GetRandomHeadLabelName(), headIcon, isFlagHead);
             //添加黑洞入榜
-            ScoreViewModel.Instance.AddBalckHoleInfo(enemyName, headIcon, verify, 1, 0, 1);
+            ScoreViewModel.Instance.AddBalckHoleInfo(enemyName, headIcon, isFlagHead, 1, 0, 1);
         }
     }
 
@@ -236,35 +234,35 @@ public class BlackHoleCreater : MonoBehaviour
 
         this.setRandomDirection(player);
 
-        var randomFlhead = PlayerCharacter.Instance.PlayerMsg.FlagName;
-        var verify = this.allFlagHeadName.Contains(randomFlhead);
+        var flagHead = PlayerCharacter.Instance.PlayerMsg.FlagName;
+        var isFlagHead = this.allFlagHeadName.Contains(flagHead);
 
         //添加在排行榜
         ScoreViewModel.Instance.SetPlayerInfo(
             PlayerCharacter.Instance.PlayerName,
-            randomFlhead,
-            verify,
+            flagHead,
+            isFlagHead,
             1,
             0
         );
-        ScoreViewModel.Instance.AddBalckHoleInfo(PlayerCharacter.Instance.PlayerName, randomFlhead, verify, 1, 0, 1, true);
+        ScoreViewModel.Instance.AddBalckHoleInfo(PlayerCharacter.Instance.PlayerName, flagHead, isFlagHead, 1, 0, 1, true);
 
-        player.headIcon = randomFlhead;
-        player.isFlagHead = verify;
+        player.headIcon = flagHead;
+        player.isFlagHead = isFlagHead;
 
         //暂时给男主角添加
         FollowBlackHoleMenuViewModel.Instance.AddPlayerBalckHoleInfo(
             PlayerCharacter.Instance.PlayerName,
             PlayerCharacter.Instance.Level,
             this.GetIconBgName(true),
-            this.GetIconName(true)
+            this.GetStarCount(true)
         );
 
         // The player's name is removed so that no robot spawns with the same name.
-        var index_ = nameDataList.IndexOf(player.playerName);
-        if (index_ != -1)
+        var nameIndex = nameDataList.IndexOf(player.playerName);
+        if (nameIndex != -1)
         {
-            nameDataList.RemoveAt(index_);
+            nameDataList.RemoveAt(nameIndex);
         }
 
         ScoreViewModel.Instance.player = player;
@@ -302,15 +300,14 @@ public class BlackHoleCreater : MonoBehaviour
         return null;
     }
 
-    private int GetIconName(bool isPlayer = true)
+    private int GetStarCount(bool isPlayer = true)
     {
         if (!isPlayer)
         {
             return -1;
         }
         // This gives the position within the group of three: 0, 1 or 2.
-        int iconNameIt = (PlayerCharacter.Instance.Level - 1) % 3;
-        return iconNameIt;
+        return (PlayerCharacter.Instance.Level - 1) % 3;
     }
 
     private void CreateEnemyBlackHole(int index, GameObject prefab, string enemyName, string headLabelName, string headIcon, bool isFlagHead = false)
