@@ -201,24 +201,23 @@ public class AchivementViewModel : BindableMonoBehaviour
                     frameName = "HeadLabel";
                     data = GameDataSet.Instance.GetHeadLabelData(currentModel.NestData.Reward.ItemID);
                 }
-                MessageBoxManager.MessageBoxArgs headLabel = new MessageBoxManager.MessageBoxArgs();
+                MessageBoxManager.MessageBoxArgs rewardArgs = new MessageBoxManager.MessageBoxArgs();
                 // data stays null when the reward type is neither Avatar nor HeadLabel: the popup
                 // then shows no icon.
-                headLabel.iconObjectName = data?.ModelName;
-                headLabel.iconName = data?.ItemName;
-                headLabel.frameBgName = frameName;
-                headLabel.resultCallback = OnMessageBoxCallback;
+                rewardArgs.iconObjectName = data?.ModelName;
+                rewardArgs.iconName = data?.ItemName;
+                rewardArgs.frameBgName = frameName;
+                rewardArgs.resultCallback = OnMessageBoxCallback;
                 // Both currency and item rewards use the same popup; only the frame background
                 // name differs.
-                MessageBoxManager.MessageBoxArgs args = headLabel;
-                MessageBoxManager.Instance.Open("MissionRewardMessageBox", args);
+                MessageBoxManager.Instance.Open("MissionRewardMessageBox", rewardArgs);
             }
 
             currentModel = null;
         }
     }
 
-    void MissionItems_CollectionChanged(object obj, NotifyCollectionChangedEventArgs arg)
+    void MissionItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs arg)
     {
         if (arg.Action == NotifyCollectionChangedAction.Add)
         {
@@ -241,13 +240,13 @@ public class AchivementViewModel : BindableMonoBehaviour
         }
     }
 
-    void MissionItems_PropertyChanged(object obj, string property)
+    void MissionItems_PropertyChanged(object sender, string property)
     {
         if (property == "State" || property == "CurrentValue")
         {
             foreach (var model in achivementList)
             {
-                if (model.NestMessage == obj)
+                if (model.NestMessage == sender)
                 {
                     model.RefreshPropertyChanged();
                     // Goals only ever join the claimed list here or in LoadData; nothing here
@@ -393,10 +392,10 @@ public class AchivementViewModel : BindableMonoBehaviour
 		return model.NestAchivementData.AchivementType == currentTable && model.CurrentCategoryValue;
 	}
 
-    int SortItem(object arg1, object arg2)
+    int SortItem(object left, object right)
     {
-        AchivementItemModel firstItem = arg1 as AchivementItemModel;
-        AchivementItemModel secondItem = arg2 as AchivementItemModel;
+        AchivementItemModel firstItem = left as AchivementItemModel;
+        AchivementItemModel secondItem = right as AchivementItemModel;
         // Orders unclaimed before claimed, then completed before the rest, then by ascending
         // mission id. With both unclaimed, a completed goal 7 comes before an uncompleted goal 3.
         if (firstItem.MissionState == MissionState.Claimed && secondItem.MissionState != MissionState.Claimed)

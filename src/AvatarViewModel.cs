@@ -423,7 +423,7 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     /// <summary>
     /// Only Add actions matter. A new time-limited entry whose RefID is not a skin is skipped.
     /// </summary>
-    private void TermlyItems_CollectionChanged(object arg1, NotifyCollectionChangedEventArgs arg)
+    private void TermlyItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs arg)
     {
         if (arg.Action != NotifyCollectionChangedAction.Add)
             return;
@@ -444,11 +444,11 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     /// Handles bag entries added after load. Keys found in avatarContainer are skins; any other key
     /// is matched against name badges by ItemID.
     /// </summary>
-    private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs propertyName)
+    private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
-        if (propertyName.Action == NotifyCollectionChangedAction.Add)
+        if (args.Action == NotifyCollectionChangedAction.Add)
         {
-            foreach (KeyValuePair<string, UnlockItem> item in propertyName.NewItems)
+            foreach (KeyValuePair<string, UnlockItem> item in args.NewItems)
             {
                 if (avatarContainer.ContainsKey(item.Key))
                 {
@@ -488,9 +488,9 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
                             if (item.Value.IsUnlock)
                             {
                                 //统计埋点
-                                UnlockHeadLabel avatarEvent = new UnlockHeadLabel();
-                                avatarEvent.HeadLabelID = item.Key;
-                                AnalyticsManager.Instance.SendEvent(avatarEvent);
+                                UnlockHeadLabel headLabelEvent = new UnlockHeadLabel();
+                                headLabelEvent.HeadLabelID = item.Key;
+                                AnalyticsManager.Instance.SendEvent(headLabelEvent);
                             }
                             break;
                         }
@@ -539,10 +539,10 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
         if (result != SelectionResult.Success)
             return;
 
-        foreach (var avatar in headLabelList)
+        foreach (var headLabel in headLabelList)
         {
-            if (avatar.IsEquiped)
-                avatar.IsEquiped = false;
+            if (headLabel.IsEquiped)
+                headLabel.IsEquiped = false;
 
             if (PlayerCharacter.Instance.PlayerMsg.CurrentHeadLabel == this.currentHeadLabelItem.SourceModel.ItemID)
             {
@@ -555,20 +555,20 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     /// Finds the model that owns the changed data by reference. Only an "IsUnlock" change that ends
     /// unlocked sends analytics and tries to equip.
     /// </summary>
-    private void avatarMessageData_PropertyChanged(object obj, string property)
+    private void avatarMessageData_PropertyChanged(object sender, string property)
     {
-        foreach (var casterModel in avatarList)
+        foreach (var model in avatarList)
         {
-            if (casterModel.MessageData == obj)
+            if (model.MessageData == sender)
             {
-                casterModel.UpdateProperties();
-                if (property == "IsUnlock" && casterModel.IsUnlcok)
+                model.UpdateProperties();
+                if (property == "IsUnlock" && model.IsUnlcok)
                 {
                     UnlockAvatar avatarEvent = new UnlockAvatar();
-                    avatarEvent.AvatarID = casterModel.ItemID;
+                    avatarEvent.AvatarID = model.ItemID;
                     AnalyticsManager.Instance.SendEvent(avatarEvent);
 
-                    RefreshEquipByItemID(casterModel.ItemID);
+                    RefreshEquipByItemID(model.ItemID);
                 }
                 break;
             }
@@ -626,30 +626,30 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
         RefreshEquipByItemID(data.avatarID);
     }
 
-    private void AvatarUnlockMissionItems_PropertyChanged(object obj, string property)
+    private void AvatarUnlockMissionItems_PropertyChanged(object sender, string property)
     {
-        foreach (var casterModel in avatarMissionList)
+        foreach (var model in avatarMissionList)
         {
-            if (casterModel.MissionMessage == obj)
+            if (model.MissionMessage == sender)
             {
-                casterModel.UpdateProperties();
+                model.UpdateProperties();
             }
         }
     }
 
-    private void headLabelMessageData_PropertyChanged(object obj, string property)
+    private void headLabelMessageData_PropertyChanged(object sender, string property)
     {
-        foreach (var casterModel in headLabelList)
+        foreach (var model in headLabelList)
         {
-            if (casterModel.MessageData == obj)
+            if (model.MessageData == sender)
             {
-                casterModel.UpdateProperties();
-                if (property == "IsUnlock" && casterModel.IsUnlcok)
+                model.UpdateProperties();
+                if (property == "IsUnlock" && model.IsUnlcok)
                 {
                     //统计埋点
-                    UnlockHeadLabel avatarEvent = new UnlockHeadLabel();
-                    avatarEvent.HeadLabelID = casterModel.ItemID;
-                    AnalyticsManager.Instance.SendEvent(avatarEvent);
+                    UnlockHeadLabel headLabelEvent = new UnlockHeadLabel();
+                    headLabelEvent.HeadLabelID = model.ItemID;
+                    AnalyticsManager.Instance.SendEvent(headLabelEvent);
                 }
 
                 break;
@@ -730,9 +730,9 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
             return;
         }
 
-        UnlockItem mission;
-        BagManager.Instance.InventoryMsg.UnlockItems.TryGetValue(currentAvatarItem.ItemID, out mission);
-        if (mission != null && mission.IsUnlock)
+        UnlockItem unlockItem;
+        BagManager.Instance.InventoryMsg.UnlockItems.TryGetValue(currentAvatarItem.ItemID, out unlockItem);
+        if (unlockItem != null && unlockItem.IsUnlock)
             return;
 
         switch (currentAvatarItem.UnlockType)
@@ -755,8 +755,8 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
                 break;
 
             case UnlockType.Ad:
-                AdUnlockData adAvatar = GameDataSet.Instance.GetAdUnlockData(currentAvatarItem.NestData.UnlockItemID);
-                UnlockByAd(adAvatar.AdvertisementID, currentAvatarItem.SourceModel);
+                AdUnlockData adUnlock = GameDataSet.Instance.GetAdUnlockData(currentAvatarItem.NestData.UnlockItemID);
+                UnlockByAd(adUnlock.AdvertisementID, currentAvatarItem.SourceModel);
                 break;
             default:
                 return;
@@ -774,9 +774,9 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
             return;
         }
 
-        UnlockItem mission;
-        BagManager.Instance.InventoryMsg.UnlockItems.TryGetValue(currentHeadLabelItem.ItemID, out mission);
-        if (mission != null && mission.IsUnlock)
+        UnlockItem unlockItem;
+        BagManager.Instance.InventoryMsg.UnlockItems.TryGetValue(currentHeadLabelItem.ItemID, out unlockItem);
+        if (unlockItem != null && unlockItem.IsUnlock)
             return;
 
         // The guard above reads the wrapper's UnlockType while this switch reads the source
@@ -798,8 +798,8 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
 
                 break;
             case UnlockType.Ad:
-                AdUnlockData adAvatar = GameDataSet.Instance.GetAdUnlockData(currentHeadLabelItem.NestData.UnlockItemID);
-                UnlockByAd(adAvatar.AdvertisementID, currentHeadLabelItem.SourceModel);
+                AdUnlockData adUnlock = GameDataSet.Instance.GetAdUnlockData(currentHeadLabelItem.NestData.UnlockItemID);
+                UnlockByAd(adUnlock.AdvertisementID, currentHeadLabelItem.SourceModel);
                 break;
             default:
                 return;
@@ -1382,8 +1382,8 @@ public class AvatarViewModel : BindableMonoBehaviour, ICollectWayGoToPanel, ICol
     /// </summary>
     private bool FilterMainMenuItem(object obj)
     {
-        AvatarItemModel boss = obj as AvatarItemModel;
-        return boss.IsUnlcok || boss.IsTimeLimit;
+        AvatarItemModel model = obj as AvatarItemModel;
+        return model.IsUnlcok || model.IsTimeLimit;
     }
 
     /// <summary>

@@ -209,7 +209,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 	/// Only Add is handled: each new pair is matched to item models by mission ID, and the model
 	/// gets the message and its change handler.
 	/// </summary>
-	void MissionItems_CollectionChanged (object obj, NotifyCollectionChangedEventArgs arg)
+	void MissionItems_CollectionChanged (object sender, NotifyCollectionChangedEventArgs arg)
 	{
 		if (arg.Action == NotifyCollectionChangedAction.Add)
 		{
@@ -228,7 +228,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 		}
 	}
 
-	void MissionItems_PropertyChanged (object obj, string property)
+	void MissionItems_PropertyChanged (object sender, string property)
 	{
 		// Only these two properties affect what an item shows, so other changes are ignored.
 		if (property != "State" && property != "CurrentValue")
@@ -237,7 +237,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 		foreach (var missionModel in dailyMissionList)
 		{
 			// Matched by reference to the message each model holds.
-			if (missionModel.NestMessage == obj)
+			if (missionModel.NestMessage == sender)
 				missionModel.RefreshPropertyChanged();
 		}
 	}
@@ -337,36 +337,36 @@ public class DailyMissionViewModel : BindableMonoBehaviour
 	/// Order: Completed first, then Uncompleted, Claimed last; ties go by ascending mission ID.
 	/// Both arguments must be DailyMissionItemModel.
 	/// </summary>
-	int SortItem(object arg1, object arg2)
+	int SortItem(object left, object right)
 	{
-		var fc1 = arg1 as DailyMissionItemModel;
-		var fc2 = arg2 as DailyMissionItemModel;
+		var leftModel = left as DailyMissionItemModel;
+		var rightModel = right as DailyMissionItemModel;
 
 		// claimed状态的group在后
-		if ((fc1.MissionState == MissionState.Claimed) && fc2.MissionState != MissionState.Claimed)
+		if ((leftModel.MissionState == MissionState.Claimed) && rightModel.MissionState != MissionState.Claimed)
 		{
 			return 1;
 		} 
-		else if ((fc1.MissionState != MissionState.Claimed) && fc2.MissionState == MissionState.Claimed) 
+		else if ((leftModel.MissionState != MissionState.Claimed) && rightModel.MissionState == MissionState.Claimed) 
 		{
 			return -1;
 		}
 
 		// completed状态的group在前
-		if ((fc1.MissionState != MissionState.Completed) && fc2.MissionState == MissionState.Completed)
+		if ((leftModel.MissionState != MissionState.Completed) && rightModel.MissionState == MissionState.Completed)
 		{
 			return 1;
 		} 
-		else if ((fc1.MissionState == MissionState.Completed) && fc2.MissionState != MissionState.Completed) 
+		else if ((leftModel.MissionState == MissionState.Completed) && rightModel.MissionState != MissionState.Completed) 
 		{
 			return -1;
 		}
 
-		if (fc1.NestData.MissionID < fc2.NestData.MissionID)
+		if (leftModel.NestData.MissionID < rightModel.NestData.MissionID)
 		{
 			return -1;
 		} 
-		else if (fc1.NestData.MissionID > fc2.NestData.MissionID) 
+		else if (leftModel.NestData.MissionID > rightModel.NestData.MissionID) 
 		{
 			return 1;
 		}

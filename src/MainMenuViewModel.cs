@@ -911,7 +911,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	/// Only Add events are handled. Note that an unknown key ends the loop, so any later items in
 	/// the same event are skipped.
 	/// </summary>
-	private void UnlockItemDictionary_CollectionChanged(object obj, NotifyCollectionChangedEventArgs arg)
+	private void UnlockItemDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs arg)
 	{
 		if (arg.Action == NotifyCollectionChangedAction.Add)
 		{
@@ -940,7 +940,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	/// After the server accepts the ad reward, the cooldown restarts from a full 5 minutes. Any
 	/// running tick coroutine is stopped first so two coroutines never drive the label at once.
 	/// </summary>
-	private void Instance_ReplyClaimNormalRewardEvent(int args, InventoryResult resiult)
+	private void Instance_ReplyClaimNormalRewardEvent(int count, InventoryResult resiult)
 	{
 		if (resiult == InventoryResult.Success)
 		{
@@ -1038,11 +1038,11 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	{
 		isLastTimeAscendExp = false;
 		float nextLevelExp = 0;
-		var level = GameDataSet.Instance.playerLevelDataDictionary;
+		var levelTable = GameDataSet.Instance.playerLevelDataDictionary;
 		float currentLevelExp = PlayerCharacter.Instance.TotalExp;
 		int figureLevel = 0;
 
-		foreach (var lv in level)
+		foreach (var lv in levelTable)
 		{
 			var lvExp = lv.Value.Experience;
 			figureLevel = lv.Key;
@@ -1065,9 +1065,9 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 			ParticleController.Instance.PlayGoldFx();
 			ExpProgress = PlayerCharacter.Instance.PlayerMsg.CurrentLevelExp / PlayerCharacter.Instance.NextLevelExp;
 			aimAscend = RewardGetter.Instance.rankInfoRecord.rankExpReward / PlayerCharacter.Instance.NextLevelExp;
-			var temp = ExpProgress;
+			var targetProgress = ExpProgress;
 			ExpProgress = ExpProgress - aimAscend;
-			aimAscend = temp;
+			aimAscend = targetProgress;
 		}
 		UpdatePlayerIcon(figureLevel);
 
@@ -1087,9 +1087,9 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 	/// </summary>
 	private void UpdatePlayerIcon(int figureLevel)
 	{
-		var level = figureLevel % 3;
-		var star = (figureLevel - 1) / 3;
-		switch (level)
+		var stars = figureLevel % 3;
+		var iconTier = (figureLevel - 1) / 3;
+		switch (stars)
 		{
 			case 0:
 				{
@@ -1107,7 +1107,7 @@ public class MainMenuViewModel : BindableMonoBehaviour, ICollectStartGame, IColl
 					break;
 				}
 		}
-		switch (star)
+		switch (iconTier)
 		{
 			case 0:
 				{

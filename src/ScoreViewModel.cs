@@ -308,16 +308,16 @@ public class ScoreViewModel : BindableMonoBehaviour
     public void GetSettlementRank(LevelMode mode)
     {
       
-        var sortedDict = from entry in playersDictionary orderby entry.Value.Score descending select entry;
+        var sortedEntries = from entry in playersDictionary orderby entry.Value.Score descending select entry;
         // Relies on the dictionary keeping insertion order when iterated, as the plain Dictionary
         // does while nothing is removed.
-        var sorteddict = sortedDict.ToDictionary(o => o.Key, o => o.Value);
+        var sortedPlayers = sortedEntries.ToDictionary(o => o.Key, o => o.Value);
 
-        int count = 1;
-        foreach (PlayerInfoModel item in sorteddict.Values)
+        int rank = 1;
+        foreach (PlayerInfoModel item in sortedPlayers.Values)
         {
             string bg;
-            switch (count)
+            switch (rank)
             {
                 case 1:
                     bg = "NO1";
@@ -333,7 +333,7 @@ public class ScoreViewModel : BindableMonoBehaviour
             PlayerRewardModel model = new PlayerRewardModel
             {
                 Score = item.Score,
-                RankNumber = count,
+                RankNumber = rank,
                 PlayerName = item.PlayerName,
                 RewardBg = bg,
                 HeadIcon = item.HeadIcon,
@@ -341,13 +341,13 @@ public class ScoreViewModel : BindableMonoBehaviour
             };
             if (mode == LevelMode.Normal)
             {
-                model.ExpNumber = GameDataSet.Instance.gameRewardDataDictionary[count].ExperienceReward;
-                model.RewardNumber = GameDataSet.Instance.gameRewardDataDictionary[count].CurrencyReward;
+                model.ExpNumber = GameDataSet.Instance.gameRewardDataDictionary[rank].ExperienceReward;
+                model.RewardNumber = GameDataSet.Instance.gameRewardDataDictionary[rank].CurrencyReward;
             }
 
             // Only the first three go to the podium list, but every entry is checked so the
             // player's own row is found at any rank.
-            if (count <= 3)
+            if (rank <= 3)
             {
                 PlayersRewardList.Add(model);
             }
@@ -356,11 +356,11 @@ public class ScoreViewModel : BindableMonoBehaviour
                 PlayerModel.ReplaceSource(model);
             }
 
-            count++;
+            rank++;
         }
 
-        // Uses the rank from the last score update and not count; the two can differ when scores
-        // are tied.
+        // Uses the rank from the last score update and not the one counted above; the two can
+        // differ when scores are tied.
         if (mode == LevelMode.Normal && playerRank >= 1 && playerRank <= 3)
         {
             GameMenuViewModel.Instance.ShowWinnerEffect();
@@ -444,11 +444,11 @@ public class ScoreViewModel : BindableMonoBehaviour
         set { SetProperty(ref playerHeadIcon, value); }       
     }
 
-    private bool playerIsHeadIcon;
+    private bool playerIsFlagHead;
     public bool PlayerIsFlagHead
     {
-        get { return playerIsHeadIcon; }
-        set { SetProperty(ref playerIsHeadIcon, value); }
+        get { return playerIsFlagHead; }
+        set { SetProperty(ref playerIsFlagHead, value); }
     }
 
     private int playerRank;
@@ -534,16 +534,16 @@ public class ScoreViewModel : BindableMonoBehaviour
         return true;
     }
 
-    private int SortItem(object arg1, object arg2)
+    private int SortItem(object left, object right)
     {
-        var one = arg1 as PlayerInfoModel;
-        var two = arg2 as PlayerInfoModel;
+        var leftModel = left as PlayerInfoModel;
+        var rightModel = right as PlayerInfoModel;
         // Sorts by descending score; both items must be PlayerInfoModel or this throws on null.
-        if (one.Score < two.Score)
+        if (leftModel.Score < rightModel.Score)
         {
             return 1;
         }
-        else if (one.Score > two.Score)
+        else if (leftModel.Score > rightModel.Score)
         {
             return -1;
         }

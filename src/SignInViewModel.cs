@@ -175,7 +175,7 @@ public class SignInViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
         NotifyAllPropertiesChanged();
     }
 
-    void DailyRewardDictionary_CollectionChanged(object obj, NotifyCollectionChangedEventArgs arg)
+    void DailyRewardDictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs arg)
     {
         // NewItems is null for resets and removals, which would throw here.
         foreach (var item in arg.NewItems)
@@ -219,14 +219,14 @@ public class SignInViewModel : BindableMonoBehaviour, ICollectWayGoToPanel
         }
 
         list.Sort();
-        int maxDays = PlayerCharacter.Instance.SignInDays;
+        int signedDays = PlayerCharacter.Instance.SignInDays;
         // Picks the block of seven days holding the next claim. Example: 9 days signed gives block
         // 1, which loads days 8 to 14.
-        int minDays = maxDays / 7;
+        int block = signedDays / 7;
 
         foreach (int day in list)
         {
-            if (day <= minDays*7 || day > (minDays+1)*7)
+            if (day <= block*7 || day > (block+1)*7)
             {
                 continue;
             }
