@@ -10,7 +10,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 
 	public GameObject rotateGameObject;
 
-	private GachaBoxCategory gachaBoxGameObject;
+	private GachaBoxCategory gachaBoxCategory;
 
 	private HierarchicalStateMachine hsm;
 	
@@ -48,9 +48,9 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 		{
 			if(SetProperty(ref gachaBoxComponent, value, "GachaBoxComponent"))
 			{
-				if(gachaBoxGameObject == null)
+				if(gachaBoxCategory == null)
 				{
-					gachaBoxGameObject = value.GetComponent<GachaBoxCategory>();
+					gachaBoxCategory = value.GetComponent<GachaBoxCategory>();
 				}
 			}
 		}
@@ -176,7 +176,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 			return;
 		}
 
-		if(gachaBoxGameObject == null)
+		if(gachaBoxCategory == null)
 		{
 			return;
 		}
@@ -230,10 +230,10 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 	void InitHSM()
 	{
 		hsm = new HierarchicalStateMachine(false, gameObject);
-		List<IState> tempList = new List<IState>();
-		tempList.Add(new NomalState(this, hsm));
-		tempList.Add(new LotteryState(this, hsm));
-		hsm.Init(tempList, "NomalState");
+		List<IState> states = new List<IState>();
+		states.Add(new NomalState(this, hsm));
+		states.Add(new LotteryState(this, hsm));
+		hsm.Init(states, "NomalState");
 	}
 
 	void OpenGachaBox()
@@ -472,25 +472,25 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 
 		private void RandomAngle()
 		{
-			GachaBoxCategory.CategoryConfig angleConfig = null;
-			foreach(var i in owner.gachaBoxGameObject.categoryConfig)
+			GachaBoxCategory.CategoryConfig categoryConfig = null;
+			foreach(var config in owner.gachaBoxCategory.categoryConfig)
 			{
-				if(i.categoryID == owner.categoryID)
+				if(config.categoryID == owner.categoryID)
 				{
-					angleConfig = i;
+					categoryConfig = config;
 					break;
 				}
 			}
 
-			if(angleConfig == null)
+			if(categoryConfig == null)
 			{
 				Debug.LogErrorFormat("categoryID error", owner.gameObject);
 				return;
 			}
 
-			int index = UnityEngine.Random.Range(0, angleConfig.angleConfig.Count);
-			GachaBoxCategory.CategoryAngleConfig anc = angleConfig.angleConfig[index];
-			float newAngle = UnityEngine.Random.Range(anc.angleRange.x + owner.targetAngleOffset, anc.angleRange.y - owner.targetAngleOffset);
+			int index = UnityEngine.Random.Range(0, categoryConfig.angleConfig.Count);
+			GachaBoxCategory.CategoryAngleConfig angleConfig = categoryConfig.angleConfig[index];
+			float newAngle = UnityEngine.Random.Range(angleConfig.angleRange.x + owner.targetAngleOffset, angleConfig.angleRange.y - owner.targetAngleOffset);
 			
 			targetAngle = owner.rotateGameObject.transform.rotation.eulerAngles;
 			targetAngle.z = newAngle;
@@ -498,7 +498,7 @@ public class GachaBoxViewModel : BindableMonoBehaviour
 
 		private void UpdateCatogeryEffect(float angle)
 		{
-			owner.gachaBoxGameObject.UpdateEffect(angle);
+			owner.gachaBoxCategory.UpdateEffect(angle);
 		}
 	}
 
