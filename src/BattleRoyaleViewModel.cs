@@ -385,8 +385,6 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
         NotifyPropertyChanged("ShowSettleFX");
         ScoreViewModel.Instance.UpdateSettleObjectState(LevelMode.BattleRoyale, Rank);
 
-        Gravity.Platform.Android.WBServiceProvider wbServiceProvider = Gravity.Platform.Android.WBServiceProvider.Instance;
-
         AdvertisementItem levelFailAD = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.LevelFail);
 
         // When a level-fail ad is available, the result menu opens once that ad ends, however it

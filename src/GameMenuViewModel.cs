@@ -166,10 +166,10 @@ public class GameMenuViewModel : BindableMonoBehaviour
         wbProvider = WBServiceProvider.Instance;
         // Subscription is skipped when the manager is absent, so OnGameExitComplete never runs in
         // that case.
-        ServiceProviderManager temp = ServiceProviderManager.Instance;
-        if (temp != null)
+        ServiceProviderManager providerManager = ServiceProviderManager.Instance;
+        if (providerManager != null)
         {
-            temp.OnGameExitComplete += OnGameExitComplete;
+            providerManager.OnGameExitComplete += OnGameExitComplete;
         }
 
         // Writes the field directly, so no change notification is raised before the source is
@@ -253,9 +253,8 @@ public class GameMenuViewModel : BindableMonoBehaviour
     
     private void OpenExitGameAd()
     {
-        WBServiceProvider wbProvider = WBServiceProvider.Instance;
         AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.ExitGame);
-        wbProvider.OpenAds(advertisementItem.AdSceneID);
+        WBServiceProvider.Instance.OpenAds(advertisementItem.AdSceneID);
     }
 
     private void OnGameExitComplete(bool isExit)
@@ -428,7 +427,6 @@ public class GameMenuViewModel : BindableMonoBehaviour
     /// </summary>
     public void ShowSettlementMenu()
     {
-        WBServiceProvider wbProvider = WBServiceProvider.Instance;
         AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.LevelFail);
         if(AdvertisementManager.Instance.IsRewardVideoAvailable(advertisementItem.AdSceneID))
 		{
@@ -484,16 +482,14 @@ public class GameMenuViewModel : BindableMonoBehaviour
     /// </summary>
     private void OpenBackGameAd()    //loading界面切回来显示一条广告
     {
-        WBServiceProvider wbProvider = WBServiceProvider.Instance;
         AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.BackGame);
-        wbProvider.OpenAds(advertisementItem.AdSceneID);
+        WBServiceProvider.Instance.OpenAds(advertisementItem.AdSceneID);
     }
 
     private void OpenLevelAd(bool isFail)
     {
-        WBServiceProvider wbProvider = WBServiceProvider.Instance;
         AdvertisementItem advertisementItem = GameDataSet.Instance.GetAdvertisementItemData(isFail ? AdCategory.LevelFail : AdCategory.LevelSuccess);
-        wbProvider.OpenAds(advertisementItem.AdSceneID);
+        WBServiceProvider.Instance.OpenAds(advertisementItem.AdSceneID);
     }
 
     #endregion 

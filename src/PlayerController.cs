@@ -388,7 +388,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         if (time > ComboTime) {
             FollowBlackHoleMenuViewModel.Instance.UpdateComboTime(0);
         } else {
-            FollowBlackHoleMenuViewModel.Instance.UpdateComboTime((int)Mathf.Ceil((float)(ComboTime - time)));
+            FollowBlackHoleMenuViewModel.Instance.UpdateComboTime((int)Mathf.Ceil(ComboTime - time));
         }
     }
 
@@ -478,7 +478,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
     {
         // Local copy of the level before the gain, compared later to detect reaching level 10 on
         // this call.
-        int currentLevel = this.currentLevel;
+        int levelBefore = this.currentLevel;
         int nextLevel = this.currentLevel + 1;
 
         HoleItemData nextHoleData = GameDataSet.Instance.GetHoleData(nextLevel, levelMode);
@@ -527,7 +527,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         }
 
         if (this.currentLevel == 10) {
-            if (isPlayer && currentLevel != this.currentLevel) {
+            if (isPlayer && levelBefore != this.currentLevel) {
                 // The objective is reported only on the call that takes the player's hole to level
                 // 10, not on later gains nor for a robot's.
                 ClientService.Instance.ServerService.UpdateObjectiveState(KPIType.ClassicModeMaxLevel, 1);
@@ -608,12 +608,12 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
     public void InstantiateBlackHoleAvatar(AvatarData playerData)
     {
         GameObject prefab = Resources.Load<GameObject>("BlackHoles/BlackHole/" + playerData.InGameAssetName);
-        GameObject gameObject = Instantiate(prefab) as GameObject;
+        GameObject avatar = Instantiate(prefab);
 
-        gameObject.transform.SetParent(avatarObj.transform);
+        avatar.transform.SetParent(avatarObj.transform);
 
-        gameObject.transform.localPosition = Vector3.zero;
-        gameObject.transform.localScale = Vector3.one;
+        avatar.transform.localPosition = Vector3.zero;
+        avatar.transform.localScale = Vector3.one;
     }
 
     public virtual void Kill()
@@ -644,19 +644,19 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
 
         var target = other.GetComponent<PlayerController>();
 
-        var tagetItemLevel = currentLevel;
+        var ownLevel = currentLevel;
         if (isPlayer) {
-            tagetItemLevel = Mathf.Max(currentLevel, initLevel);
+            ownLevel = Mathf.Max(currentLevel, initLevel);
         }
 
-        if (target.GetItemLevel() >= tagetItemLevel) {
+        if (target.GetItemLevel() >= ownLevel) {
             return;
         }
 
         float radius = holeSize - target.HoleSize;
 
-        float dis = (target.TargetPosition - transform.position).sqrMagnitude;
-        if (dis > radius * radius) {
+        float sqrDistance = (target.TargetPosition - transform.position).sqrMagnitude;
+        if (sqrDistance > radius * radius) {
             return;
         }
 
@@ -671,12 +671,12 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
         //是否是玩家在吃
         if (target.isPlayer) {
             // Counts deaths on the victim's own eatTargets, not on the eater's.
-            var eatAi = target.eatTargets;
+            var victimEatTargets = target.eatTargets;
             string key = "BeEaten";
-            if (eatAi.ContainsKey(key)) {
-                eatAi[key] = eatAi[key] + 1;
+            if (victimEatTargets.ContainsKey(key)) {
+                victimEatTargets[key] = victimEatTargets[key] + 1;
             } else {
-                eatAi.Add(key, 1);
+                victimEatTargets.Add(key, 1);
             }
 
             if (levelMode == LevelMode.Solo) {
@@ -739,11 +739,11 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
 
         Handheld.Vibrate();
 
-        string key2 = target is Tornado ? "EatTornado" : "EatAI";
-        if (eatTargets.ContainsKey(key2)) {
-            eatTargets[key2] = eatTargets[key2] + 1;
+        string eatKey = target is Tornado ? "EatTornado" : "EatAI";
+        if (eatTargets.ContainsKey(eatKey)) {
+            eatTargets[eatKey] = eatTargets[eatKey] + 1;
         } else {
-            eatTargets.Add(key2, 1);
+            eatTargets.Add(eatKey, 1);
         }
     }
 
@@ -773,13 +773,13 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
                 Debug.LogError("Invalid hierarchy design , collider must set as the child of itemInfo script");
             }
 
-            var tagetItemLevel = currentLevel;
+            var ownLevel = currentLevel;
             if (isPlayer) {
-                tagetItemLevel = Mathf.Max(currentLevel, initLevel);
+                ownLevel = Mathf.Max(currentLevel, initLevel);
             }
 
             //尝试吃物品
-            if (target.GetItemLevel() > tagetItemLevel) {
+            if (target.GetItemLevel() > ownLevel) {
                 return;
             }
 
@@ -797,7 +797,7 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
             }
 
             //排行榜刷新
-            ScoreViewModel.Instance.UpdateBalckHoleInfo(playerName,expInWorld, tagetItemLevel);
+            ScoreViewModel.Instance.UpdateBalckHoleInfo(playerName,expInWorld, ownLevel);
 
             // kill when finish eat 
             target.Kill();
@@ -874,9 +874,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
                 return;
             }
 
-            var tagetItemLevel = currentLevel;
+            var ownLevel = currentLevel;
             if (isPlayer) {
-                tagetItemLevel = Mathf.Max(currentLevel, initLevel);
+                ownLevel = Mathf.Max(currentLevel, initLevel);
             }
 
             if (target.adsorbedItem == null) {
@@ -918,9 +918,9 @@ public class PlayerController : MonoBehaviour, IHole, IEatableTarget
                 return;
             }
 
-            var tagetItemLevel = currentLevel;
+            var ownLevel = currentLevel;
             if (isPlayer) {
-                tagetItemLevel = Mathf.Max(currentLevel, initLevel);
+                ownLevel = Mathf.Max(currentLevel, initLevel);
             }
 
             if (isPlayer) {

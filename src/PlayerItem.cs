@@ -10,8 +10,8 @@ public class PlayerItem : MonoBehaviour
     /// </summary>
     public bool playable;
 
-    public void InitPlayerPrefab(bool flag)
+    public void InitPlayerPrefab(bool isPlayable)
     {
-        playable = flag;
+        playable = isPlayable;
     }
 }
