@@ -50,8 +50,7 @@ namespace Gravity
         {
             // Example: Warn from Gravity.NetworkMessageHandlers gives
             // "Warn|Gravity.NetworkMessageHandlers|<format>".
-            format = $"{level}|{typeName}|{format}";
-            return format;
+            return $"{level}|{typeName}|{format}";
         }
 
         public void Trace(string format, params object[] args)

@@ -249,8 +249,7 @@ namespace Gravity.ColorRoad
         {
             // Line endings are normalised to LF before hashing, so the same JSON hashes the same
             // on every platform.
-            string newStr = str.Replace( "\r\n", "\n" );
-            return newStr;
+            return str.Replace( "\r\n", "\n" );
         }
 
         private void CalculatePatch( CloudDocument source, CloudDocument target, CloudPatch patch )

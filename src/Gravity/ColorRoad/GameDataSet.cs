@@ -115,213 +115,213 @@ namespace Gravity.ColorRoad
                 }
             }
 
-            PlayerLevelContainer container1 = dm.Load<PlayerLevelContainer>("Common/PlayerLevelData");
+            PlayerLevelContainer playerLevelContainer = dm.Load<PlayerLevelContainer>("Common/PlayerLevelData");
             playerLevelDataDictionary = new Dictionary<int, PlayerLevelData>();
-            foreach (var item in container1.PlayerLevelItems)
+            foreach (var item in playerLevelContainer.PlayerLevelItems)
             {
                 playerLevelDataDictionary.Add(item.Level, item);
             }
 
 
-            AvatarContainer container2 = dm.Load<AvatarContainer>("Common/AvatarData");
+            AvatarContainer avatarContainer = dm.Load<AvatarContainer>("Common/AvatarData");
             avatarDataDictionary = new Dictionary<string, AvatarData>();
             headLabelDataDictionary = new Dictionary<string, AvatarData>();
             // Avatars and head labels are both AvatarData but live in separate tables, so the same
             // ItemID may appear once in each without clashing.
-            foreach (var item in container2.AvatarItems)
+            foreach (var item in avatarContainer.AvatarItems)
             {
                 avatarDataDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container2.HeadLabelItems)
+            foreach (var item in avatarContainer.HeadLabelItems)
             {
                 headLabelDataDictionary.Add(item.ItemID, item);
             }
 
-            AssetsContainer container3 = dm.Load<AssetsContainer>("Common/AssetsData");
+            AssetsContainer assetsContainer = dm.Load<AssetsContainer>("Common/AssetsData");
             assetsDataDictionary = new Dictionary<string, AssetsData>();
-            foreach (var item in container3.AssetsItems)
+            foreach (var item in assetsContainer.AssetsItems)
             {
                 assetsDataDictionary.Add(item.ItemID, item);
             }
-            UnlockContainer container4 = dm.Load<UnlockContainer>("Common/UnlockData");
+            UnlockContainer unlockContainer = dm.Load<UnlockContainer>("Common/UnlockData");
             adUnlockDataDictionary = new Dictionary<string, AdUnlockData>();
             currencyUnlockDataDictionary = new Dictionary<string, CurrencyUnlockData>();
             kpiUnlockDataDictionary = new Dictionary<string, KPIUnlockData>();
-            foreach (var item in container4.AdUnlockItems)
+            foreach (var item in unlockContainer.AdUnlockItems)
             {
                 adUnlockDataDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container4.CurrencyUnlockItems)
+            foreach (var item in unlockContainer.CurrencyUnlockItems)
             {
                 currencyUnlockDataDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container4.KPIUnlockItems)
+            foreach (var item in unlockContainer.KPIUnlockItems)
             {
                 kpiUnlockDataDictionary.Add(item.ItemID, item);
             }
 
 
-            NameContainer container5 = dm.Load<NameContainer>("Common/Name");
+            NameContainer nameContainer = dm.Load<NameContainer>("Common/Name");
             nameDataList = new List<string>();
-            foreach (var item in container5.NameDataItems)
+            foreach (var item in nameContainer.NameDataItems)
             {
                 nameDataList.Add(item);
             }
 
             // Solo rewards are kept as a list in file order rather than keyed, so duplicate
             // entries there are allowed.
-            GameRewardContainer container6 = dm.Load<GameRewardContainer>("Common/GameRewardData");
+            GameRewardContainer gameRewardContainer = dm.Load<GameRewardContainer>("Common/GameRewardData");
             gameRewardDataDictionary = new Dictionary<int, GameRewardData>();
             soloRewardDataList = new List<SoloRewardData>();
             royaleRewardDataDictionary = new Dictionary<int, GameRewardData>();
-            foreach (var item in container6.GameRewardItems)
+            foreach (var item in gameRewardContainer.GameRewardItems)
             {
                 gameRewardDataDictionary.Add(item.Rank, item);
             }
 
-            foreach (var item in container6.SoloRewardItems)
+            foreach (var item in gameRewardContainer.SoloRewardItems)
             {
                 soloRewardDataList.Add(item);
             }
 
-            foreach (var item in container6.RoyaleRewardItems)
+            foreach (var item in gameRewardContainer.RoyaleRewardItems)
             {
                 royaleRewardDataDictionary.Add(item.Rank, item);
             }
 
-            GameSceneContainer container7 = dm.Load<GameSceneContainer>("Common/GameSceneData");
+            GameSceneContainer gameSceneContainer = dm.Load<GameSceneContainer>("Common/GameSceneData");
             gameSceneDataDictionary = new Dictionary<string, GameSceneData>();
-            foreach (var item in container7.GameSceneItems)
+            foreach (var item in gameSceneContainer.GameSceneItems)
             {
                 gameSceneDataDictionary.Add(item.ItemID, item);
             }
 
             // Three hole tables keyed by level, one per game mode; GetHoleData chooses among them.
-            HoleDataContainer container8 = dm.Load<HoleDataContainer>("Client/HoleData");
+            HoleDataContainer holeDataContainer = dm.Load<HoleDataContainer>("Client/HoleData");
             holeDataDictionary = new Dictionary<int, HoleItemData>();
             royaleHoleDictionary = new Dictionary<int, HoleItemData>();
             soloHoleDictionary = new Dictionary<int, HoleItemData>();
-            foreach (var item in container8.HoleItems)
+            foreach (var item in holeDataContainer.HoleItems)
             {
                 holeDataDictionary.Add(item.Level, item);
             }
 
-            foreach (var item in container8.RoyaleHoleItems)
+            foreach (var item in holeDataContainer.RoyaleHoleItems)
             {
                 royaleHoleDictionary.Add(item.Level, item);
             }
 
-            foreach (var item in container8.SoloHoleItems)
+            foreach (var item in holeDataContainer.SoloHoleItems)
             {
                 soloHoleDictionary.Add(item.Level, item);
             }
 
-            AdvertisementContainer container9 = dm.Load<AdvertisementContainer>("Common/AdvertisementData");
+            AdvertisementContainer advertisementContainer = dm.Load<AdvertisementContainer>("Common/AdvertisementData");
             advertisementItemDictionary = new Dictionary<string, AdvertisementItem>();
             advertisementItemCategoryDictionary = new Dictionary<AdCategory, AdvertisementItem>();
             // Each ad item is keyed both by id and by category, so two items sharing a category
             // make the second Add throw; each category may hold only one ad.
-            foreach (var item in container9.AdvertisementItems)
+            foreach (var item in advertisementContainer.AdvertisementItems)
             {
                 advertisementItemDictionary.Add(item.ItemID, item);
                 advertisementItemCategoryDictionary.Add(item.Category, item);
             }
 
-            ProductContainer container10 = dm.Load<ProductContainer>("Common/ProductData");
+            ProductContainer productContainer = dm.Load<ProductContainer>("Common/ProductData");
             productDataDictionary = new Dictionary<string, ProductData>();
-            foreach (var item in container10.Products)
+            foreach (var item in productContainer.Products)
             {
                 productDataDictionary.Add(item.productID, item);
             }
 
-            KPIContainer container11 = dm.Load<KPIContainer>("Common/KPIData");
+            KPIContainer kpiContainer = dm.Load<KPIContainer>("Common/KPIData");
             kpiDataDictionary = new Dictionary<KPIType, KPIConfig>();
-            foreach (var item in container11.configItems)
+            foreach (var item in kpiContainer.configItems)
             {
                 kpiDataDictionary.Add(item.Type, item);
             }
 
 
-            MissionContainer container12 = dm.Load<MissionContainer>("Common/MissionData");
+            MissionContainer missionContainer = dm.Load<MissionContainer>("Common/MissionData");
             unlockMissionDataDictionary = new Dictionary<int, UnlockMissionData>();
             achivementMissionDataDictionary = new Dictionary<int, AchievementMissionData>();
             dailyMissionDataDictionary = new Dictionary<int, DailyMissionData>();
             dailyMissionCategoryDataDictionary = new Dictionary<string, DailyMissionRandomCategory>();
-            foreach (var item in container12.UnlockMissionItems)
+            foreach (var item in missionContainer.UnlockMissionItems)
             {
                 unlockMissionDataDictionary.Add(item.MissionID, item);
             }
-            foreach (var item in container12.AchivementMissionItems)
+            foreach (var item in missionContainer.AchivementMissionItems)
             {
                 achivementMissionDataDictionary.Add(item.MissionID, item);
             }
-            foreach (var item in container12.DailyMissionItems)
+            foreach (var item in missionContainer.DailyMissionItems)
             {
                 dailyMissionDataDictionary.Add(item.MissionID, item);
             }
-            foreach (var item in container12.DailyMissionCategoryItems)
+            foreach (var item in missionContainer.DailyMissionCategoryItems)
             {
                 dailyMissionCategoryDataDictionary.Add(item.CategoryID, item);
             }
 
-            DailyRewardContainer container13 = dm.Load<DailyRewardContainer>("Common/DailyRewardData");
+            DailyRewardContainer dailyRewardContainer = dm.Load<DailyRewardContainer>("Common/DailyRewardData");
             dailyRewardDictionary = new Dictionary<int, DailyRewardData>();
             termlyRewardDictionary = new Dictionary<string, TermlyRewardData>();
             // One reward entry can cover several days: each day number listed in its Container
             // maps to the same object. For example an entry with days 1, 2 and 3 gives three keys
             // pointing at one reward. A day listed by two entries throws.
-            foreach (var item in container13.DailyRewardItems)
+            foreach (var item in dailyRewardContainer.DailyRewardItems)
             {
                 foreach (var day in item.Container)
                 {
                     dailyRewardDictionary.Add(day, item);
                 }
             }
-            foreach (var item in container13.TermlyRewardItems)
+            foreach (var item in dailyRewardContainer.TermlyRewardItems)
             {
                 termlyRewardDictionary.Add(item.ItemID, item);
             }
 
-            CollectWayContainer container14 = dm.Load<CollectWayContainer>("Common/CollectWayData");
+            CollectWayContainer collectWayContainer = dm.Load<CollectWayContainer>("Common/CollectWayData");
             collectWayDictionary = new Dictionary<string, CollectWayData>();
             goToPanelWayDictionary = new Dictionary<string, GoToPanelWayData>();
             startGameWayDictionary = new Dictionary<string, StartGameWayData>();
             selectItemWayDictionary = new Dictionary<string, SelectItemWayData>();
-            foreach (var item in container14.CollectWayItems)
+            foreach (var item in collectWayContainer.CollectWayItems)
             {
                 collectWayDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container14.GoToPanelWayItems)
+            foreach (var item in collectWayContainer.GoToPanelWayItems)
             {
                 goToPanelWayDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container14.StartGameWayItems)
+            foreach (var item in collectWayContainer.StartGameWayItems)
             {
                 startGameWayDictionary.Add(item.ItemID, item);
             }
 
-            foreach (var item in container14.SelectItemWayItems)
+            foreach (var item in collectWayContainer.SelectItemWayItems)
             {
                 selectItemWayDictionary.Add(item.ItemID, item);
             }
 
-            GachaBoxContainer container15 = dm.Load<GachaBoxContainer>("Common/GachaBoxData");
+            GachaBoxContainer gachaBoxContainer = dm.Load<GachaBoxContainer>("Common/GachaBoxData");
             gachaBoxCategoryDictionary = new Dictionary<string, GachaBoxCategory>();
             gachaBoxDictionary = new Dictionary<string, GachaBoxData>();
             gachaBoxCategoryDataDictionary = new Dictionary<string, List<GachaBoxData>>();
-            foreach (var item in container15.GachaBoxCategoryItems)
+            foreach (var item in gachaBoxContainer.GachaBoxCategoryItems)
             {
                 gachaBoxCategoryDictionary.Add(item.ItemID, item);
             }
 
             // Boxes are also grouped by CategoryID in file order; a category id need not exist in
             // the category table for its boxes to be grouped.
-            foreach (var item in container15.GachaBoxItems)
+            foreach (var item in gachaBoxContainer.GachaBoxItems)
             {
                 gachaBoxDictionary.Add(item.ItemID, item);
 

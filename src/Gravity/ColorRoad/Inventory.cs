@@ -49,9 +49,7 @@ namespace Gravity.ColorRoad
         /// </summary>
         public int CurrentCellCount()
 		{
-			int count = 0;
-
-			return count;
+			return 0;
 		}
 		    
         /// <summary>

@@ -58,24 +58,24 @@ namespace Gravity.ColorRoad
 				return;
 			}
 
-			TermlyItem t;
+			TermlyItem termlyItem;
 			DateTime unLockTime = now + termlyRewardData.TermlyTime;
 			// Claiming again re-arms an existing entry with a fresh expiry instead of adding a
 			// duplicate key, which Dictionary.Add would throw on.
-			if (inventory.TermlyItems.TryGetValue (itemID, out t)) 
+			if (inventory.TermlyItems.TryGetValue (itemID, out termlyItem)) 
 			{
-				t.UnlockTime = unLockTime;
-				t.State = TermlyState.OnTime;
+				termlyItem.UnlockTime = unLockTime;
+				termlyItem.State = TermlyState.OnTime;
 			} else 
 			{
-				t = new TermlyItem 
+				termlyItem = new TermlyItem 
 				{
 					ItemID = itemID,
 					RefID = termlyRewardData.ItemRef.ItemID,
 					State = TermlyState.New,
 					UnlockTime = unLockTime
 				};
-				inventory.TermlyItems.Add (itemID, t);
+				inventory.TermlyItems.Add (itemID, termlyItem);
 			}
 
 			++player.FreeTermlyTimes;
@@ -114,7 +114,7 @@ namespace Gravity.ColorRoad
 			// The candidates are termly rewards that are avatars and whose referenced item is not
 			// yet in UnlockItems. Weights come from config.
 			List<string> termlyRewardDataKey = new List<string> ();
-			List<int> termlyRewardDataWeight = new List<int> ();
+			List<int> termlyRewardRangeStarts = new List<int> ();
 			int termlyRewardWeightTotal = 0;
 			foreach (KeyValuePair<string, TermlyRewardData> pair in gameData.termlyRewardDictionary) 
 			{
@@ -129,7 +129,7 @@ namespace Gravity.ColorRoad
 				}
 
 				termlyRewardDataKey.Add (pair.Key);
-				termlyRewardDataWeight.Add (termlyRewardWeightTotal);
+				termlyRewardRangeStarts.Add (termlyRewardWeightTotal);
 
 				termlyRewardWeightTotal += pair.Value.Weight;
 			}
@@ -142,7 +142,7 @@ namespace Gravity.ColorRoad
 				return;
 			}
 				
-			// Each entry in termlyRewardDataWeight is the start of that key's range, so scanning
+			// Each entry in termlyRewardRangeStarts is the start of that key's range, so scanning
 			// from the end finds the first start at or below randomValue. For example, weights 5,
 			// 3 and 2 give starts 0, 5 and 8 with a total of 10. A roll of 6 picks index 1.
 			// Random.Range excludes the top, so the roll is 0..total-1.
@@ -150,9 +150,9 @@ namespace Gravity.ColorRoad
 			int resultIndex = 0;
 			// If every weight is 0, the total is 0 and the roll is 0. Every start is then 0, so
 			// the scan stops at the last candidate.
-			for (int i = termlyRewardDataWeight.Count - 1; i >= 0; --i) 
+			for (int i = termlyRewardRangeStarts.Count - 1; i >= 0; --i) 
 			{
-				if (randomValue >= termlyRewardDataWeight [i]) 
+				if (randomValue >= termlyRewardRangeStarts [i]) 
 				{
 					resultIndex = i;
 					break;
@@ -161,22 +161,22 @@ namespace Gravity.ColorRoad
 
 			TermlyRewardData termlyResultData = gameData.GetTermlyRewardData (termlyRewardDataKey [resultIndex]);
 
-			TermlyItem t;
+			TermlyItem termlyItem;
 			DateTime unLockTime = now + termlyResultData.TermlyTime;
-			if (inventory.TermlyItems.TryGetValue (termlyResultData.ItemID, out t)) 
+			if (inventory.TermlyItems.TryGetValue (termlyResultData.ItemID, out termlyItem)) 
 			{
-				t.UnlockTime = unLockTime;
-				t.State = TermlyState.OnTime;
+				termlyItem.UnlockTime = unLockTime;
+				termlyItem.State = TermlyState.OnTime;
 			} else 
 			{
-				t = new TermlyItem 
+				termlyItem = new TermlyItem 
 				{
 					ItemID = termlyResultData.ItemID,
 					RefID = termlyResultData.ItemRef.ItemID,
 					State = TermlyState.New,
 					UnlockTime = unLockTime
 				};
-				inventory.TermlyItems.Add (termlyResultData.ItemID, t);
+				inventory.TermlyItems.Add (termlyResultData.ItemID, termlyItem);
 			}
 			++player.FreeTermlyTimes;
 			player.NextFreeTermlyTime = now + termlyResultData.TermlyTime;
@@ -301,9 +301,9 @@ namespace Gravity.ColorRoad
 			// The first task fires at the next local midnight. For example, at 22:30 it is
 			// scheduled 1h30m ahead. OnDailyReset then schedules the following one.
 			DateTime tomorrow = now.AddDays (1);
-			DateTime s = new DateTime (tomorrow.Year, tomorrow.Month, tomorrow.Day);
+			DateTime nextMidnight = new DateTime (tomorrow.Year, tomorrow.Month, tomorrow.Day);
 
-			dailyResetTask = timeService.CreateScheduledAction (OnDailyReset, s - now);
+			dailyResetTask = timeService.CreateScheduledAction (OnDailyReset, nextMidnight - now);
 			timeService.StartTask (dailyResetTask);
 		}
 
@@ -677,10 +677,10 @@ namespace Gravity.ColorRoad
 			{
 				return;
 			}
-			int curRandomCount = 100; 
-			while (curRandomCount > 0) 
+			int attemptsLeft = 100; 
+			while (attemptsLeft > 0) 
 			{
-				curRandomCount--;
+				attemptsLeft--;
 				if (container.Count >= count) 
 				{
 					break;
@@ -759,9 +759,9 @@ namespace Gravity.ColorRoad
 
 				// Ad unlocks add a view toward the item. The unlock KPIs are posted only on the
 				// call that makes IsUnlock true.
-				UnlockItem avatarUnlockItem = inventory.AddUnlockItem (itemID, adUnlockDaata.times);
+				UnlockItem unlockItem = inventory.AddUnlockItem (itemID, adUnlockDaata.times);
 
-				if (avatarUnlockItem.IsUnlock) 
+				if (unlockItem.IsUnlock) 
 				{
 					if (gameData.avatarDataDictionary.ContainsKey (itemID)) 
 					{
@@ -785,8 +785,7 @@ namespace Gravity.ColorRoad
 
 		private void VerifyDefaultUnlockItemToInventory()
 		{
-			var avatarDataDictionary = gameData.avatarDataDictionary;
-			foreach (KeyValuePair<string, AvatarData> pair in avatarDataDictionary) 
+			foreach (KeyValuePair<string, AvatarData> pair in gameData.avatarDataDictionary) 
 			{
 				if (pair.Value.UnlockType != UnlockType.Default) 
 				{
@@ -796,8 +795,7 @@ namespace Gravity.ColorRoad
 				AddUnlockItemToInventory (pair.Key);
 			}
 
-			var headLabelDataDictionary = gameData.headLabelDataDictionary;
-			foreach (KeyValuePair<string, AvatarData> pair in headLabelDataDictionary) 
+			foreach (KeyValuePair<string, AvatarData> pair in gameData.headLabelDataDictionary) 
 			{
 				if (pair.Value.UnlockType != UnlockType.Default) 
 				{
@@ -807,8 +805,7 @@ namespace Gravity.ColorRoad
 				AddUnlockItemToInventory (pair.Key);
 			}
 
-			var assetsDataDictionary = gameData.assetsDataDictionary;
-			foreach (KeyValuePair<string, AssetsData> pair in assetsDataDictionary) 
+			foreach (KeyValuePair<string, AssetsData> pair in gameData.assetsDataDictionary) 
 			{
 				if (pair.Value.UnlockType != UnlockType.Default) 
 				{
@@ -956,8 +953,7 @@ namespace Gravity.ColorRoad
 
 		public void Init()
 		{
-			int seed = Utility.GenerateRandomInt32 ();
-			random = new System.Random (seed);
+			random = new System.Random (Utility.GenerateRandomInt32 ());
 			objectiveManager = new ObjectiveManager();
 
 			database = DatabaseService.Instance;
@@ -1410,8 +1406,7 @@ namespace Gravity.ColorRoad
 
 		void InitGameSceneUnlockMission()
 		{
-			var gameSceneDataDictionary = gameData.gameSceneDataDictionary;
-			foreach (KeyValuePair<string, GameSceneData> pair in gameSceneDataDictionary) 
+			foreach (KeyValuePair<string, GameSceneData> pair in gameData.gameSceneDataDictionary) 
 			{
 				if (pair.Value.UnlockType != UnlockType.KPI) 
 				{
@@ -1437,8 +1432,7 @@ namespace Gravity.ColorRoad
 
 		void InitAvatarUnlockMission()
 		{
-			var avatarDataDictionary = gameData.avatarDataDictionary;
-			foreach (KeyValuePair<string, AvatarData> pair in avatarDataDictionary) 
+			foreach (KeyValuePair<string, AvatarData> pair in gameData.avatarDataDictionary) 
 			{
 				if (pair.Value.UnlockType != UnlockType.KPI) 
 				{
@@ -1462,8 +1456,7 @@ namespace Gravity.ColorRoad
 
 		private void InitializeAchivementMission()
 		{
-			var achivementMissionDataDictionary = gameData.achivementMissionDataDictionary;
-			foreach (KeyValuePair<int, AchievementMissionData> pair in achivementMissionDataDictionary) 
+			foreach (KeyValuePair<int, AchievementMissionData> pair in gameData.achivementMissionDataDictionary) 
 			{
 				// Existing achievement progress is kept. Only achievements added to config since
 				// the last run get new entries.
@@ -1682,14 +1675,12 @@ namespace Gravity.ColorRoad
 
 		public void AddGold(int amount)
 		{
-			int resultAmount = CheckCurrencyAmount (amount);
-			player.Gold += resultAmount;
+			player.Gold += CheckCurrencyAmount (amount);
 		}
 
 		public void SpendGold(int amount)
 		{
-			int resultAmount = CheckCurrencyAmount (amount);
-			player.Gold -= resultAmount;
+			player.Gold -= CheckCurrencyAmount (amount);
 		}
 
 		public void Spend(CurrencyType currency, int amount)
@@ -1736,9 +1727,8 @@ namespace Gravity.ColorRoad
 				SyncState();
 			}
 
-			Dictionary<int, GameRewardData> gameRewardData = gameData.gameRewardDataDictionary;
 			GameRewardData gData = null;
-			if(!gameRewardData.TryGetValue(rank, out gData))
+			if(!gameData.gameRewardDataDictionary.TryGetValue(rank, out gData))
 			{
 				clientService.RaiseReplyGameOverSettlementEvent(SettlementResult.InvalidID);
 				return;
@@ -1798,10 +1788,9 @@ namespace Gravity.ColorRoad
 				SyncState();
 			}
 
-			List<SoloRewardData> soloRewardData = gameData.soloRewardDataList;
 
 			SoloRewardData sData = null;
-			foreach (SoloRewardData item in soloRewardData) 
+			foreach (SoloRewardData item in gameData.soloRewardDataList) 
 			{
 				if (item.ItemID == progressID) 
 				{
@@ -1853,9 +1842,8 @@ namespace Gravity.ColorRoad
 				SyncState();
 			}
 
-			Dictionary<int, GameRewardData> gameRewardData = gameData.royaleRewardDataDictionary;
 			GameRewardData gData = null;
-			if(!gameRewardData.TryGetValue(rankID, out gData))
+			if(!gameData.royaleRewardDataDictionary.TryGetValue(rankID, out gData))
 			{
 				clientService.RaiseReplyBattleRoyaleStatisticEvent(SettlementResult.InvalidID, rankID);
 				return;
@@ -1957,14 +1945,14 @@ namespace Gravity.ColorRoad
 		string RandomGachaBoxCategory()
 		{			
 			int total = 0;
-			Dictionary<string, int> tempDic = new Dictionary<string, int>();
+			Dictionary<string, int> rangeStartByKey = new Dictionary<string, int>();
 
 			foreach (KeyValuePair<string, GachaBoxCategory> category in gameData.gachaBoxCategoryDictionary) 
 			{
-				// tempDic maps each category key to the start of its weight range. The Dictionary
-				// keeps the key order it was filled in, which lets the index found from weightList
-				// map back to a key.
-				tempDic.Add (category.Key, total);
+				// rangeStartByKey maps each category key to the start of its weight range. The
+				// Dictionary keeps the key order it was filled in, which lets the index found from
+				// rangeStarts map back to a key.
+				rangeStartByKey.Add (category.Key, total);
 				total += category.Value.Weight;
 			}
 
@@ -1973,25 +1961,25 @@ namespace Gravity.ColorRoad
 			GachaBoxCategory resultCategory = null;
 
 
-			List<int> weightList = new List<int>();
-			foreach (var weight in tempDic) 
+			List<int> rangeStarts = new List<int>();
+			foreach (var pair in rangeStartByKey) 
 			{
-				weightList.Add (weight.Value);
+				rangeStarts.Add (pair.Value);
 			}
 
 			int resultIndex = 0;
 			// The last index has no upper bound to test, so it takes any roll not matched earlier.
 			// For example, weights 6 and 4 give starts 0 and 6 with a total of 10. A roll of 3
 			// picks index 0, and a roll of 7 falls through to index 1.
-			for (int i = 0; i < weightList.Count; ++i) 
+			for (int i = 0; i < rangeStarts.Count; ++i) 
 			{		
-				if (i == weightList.Count - 1) 
+				if (i == rangeStarts.Count - 1) 
 				{
 					resultIndex = i;					
 				}
 				else
 				{
-					if (random >= weightList [i] && random < weightList [i + 1]) 
+					if (random >= rangeStarts [i] && random < rangeStarts [i + 1]) 
 					{
 						resultIndex = i;					
 						break;
@@ -2001,11 +1989,11 @@ namespace Gravity.ColorRoad
 
 			// This walks the keys in the same order to turn the chosen index back into a category
 			// key.
-			foreach (KeyValuePair<string, int> weight in tempDic) 
+			foreach (KeyValuePair<string, int> pair in rangeStartByKey) 
 			{
 				if (resultIndex == 0) 
 				{
-					resultCategory = gameData.gachaBoxCategoryDictionary [weight.Key];
+					resultCategory = gameData.gachaBoxCategoryDictionary [pair.Key];
 					break;
 				}
 				--resultIndex;
@@ -2026,13 +2014,13 @@ namespace Gravity.ColorRoad
 		/// </summary>
 		string RandomGachaBox()
 		{			
-			int totalCount = 100;
+			int attemptsLeft = 100;
 			string resultItemName = null;
 
-			Dictionary<string, int> tempDic = new Dictionary<string, int>();
-			while (totalCount > 0) 
+			Dictionary<string, int> rangeStartByKey = new Dictionary<string, int>();
+			while (attemptsLeft > 0) 
 			{
-				--totalCount;
+				--attemptsLeft;
 				string randomCategory = RandomGachaBoxCategory ();
 				if (randomCategory == null) 
 				{
@@ -2045,7 +2033,7 @@ namespace Gravity.ColorRoad
 					continue;
 				}
 
-				tempDic.Clear ();
+				rangeStartByKey.Clear ();
 				int total = 0;
 				foreach (GachaBoxData data in goodData) 
 				{
@@ -2059,7 +2047,7 @@ namespace Gravity.ColorRoad
 						}
 					}
 
-					tempDic.Add (data.ItemID, total);
+					rangeStartByKey.Add (data.ItemID, total);
 					total += data.Weight;
 				}
 
@@ -2067,28 +2055,28 @@ namespace Gravity.ColorRoad
 
 				// An empty pool means this category had nothing left, so another category is
 				// drawn.
-				if (tempDic.Count == 0) 
+				if (rangeStartByKey.Count == 0) 
 				{
 					continue;
 				}
 
-				List<int> weightList = new List<int>();
-				foreach (var weight in tempDic) 
+				List<int> rangeStarts = new List<int>();
+				foreach (var pair in rangeStartByKey) 
 				{
-					weightList.Add (weight.Value);
+					rangeStarts.Add (pair.Value);
 				}
 
 				int resultIndex = 0;
 
-				for (int i = 0; i < weightList.Count; ++i) 
+				for (int i = 0; i < rangeStarts.Count; ++i) 
 				{	
-					if (i == weightList.Count - 1) 
+					if (i == rangeStarts.Count - 1) 
 					{
 						resultIndex = i;					
 					}
 					else
 					{
-						if (random >= weightList [i] && random < weightList [i + 1]) 
+						if (random >= rangeStarts [i] && random < rangeStarts [i + 1]) 
 						{
 							resultIndex = i;					
 							break;
@@ -2096,11 +2084,11 @@ namespace Gravity.ColorRoad
 					}
 				}
 
-				foreach (KeyValuePair <string, int> weight in tempDic) 
+				foreach (KeyValuePair <string, int> pair in rangeStartByKey) 
 				{
 					if (resultIndex == 0) 
 					{
-						resultItemName = weight.Key;
+						resultItemName = pair.Key;
 						break;
 					}
 
